@@ -60,6 +60,8 @@ namespace GarsaNor
 
         public IxvotraMessageBox()
         {
+            // A box closed without any of its buttons leaves null, as Cancel does.
+            _realDialogResult = null;
             InitializeComponent();
         }
 
@@ -97,7 +99,7 @@ namespace GarsaNor
             YesButton.Content = yesButtonText;
             YesButton2.Content = yesButtonText;
 
-            if ( mtType == MessageType.QuestionYesNo || mtType == MessageType.QuestionNoYes )
+            if ( mtType == MessageType.Question || mtType == MessageType.QuestionNoYes )
             {
                 StackPanelOk.Visibility = Visibility.Collapsed;
 
@@ -163,6 +165,30 @@ namespace GarsaNor
 
             // Blocks until the window closes. It returns true only from Yes or OK.
             return _msgBox.ShowDialog();
+        }
+
+        /// <summary>
+        /// A notice with an OK button and no caption.
+        /// </summary>
+        public static bool? ShowDialog( string messageText )
+        {
+            return ShowDialog( messageText, "" );
+        }
+
+        /// <summary>
+        /// A notice with an OK button.
+        /// </summary>
+        public static bool? ShowDialog( string messageText, string caption )
+        {
+            return ShowDialog( messageText, caption, MessageType.Information );
+        }
+
+        /// <summary>
+        /// A Yes/No question with the given button captions and no cancel.
+        /// </summary>
+        public static bool? ShowDialog( string messageText, string caption, string yesButtonText, string noButtonText )
+        {
+            return ShowDialog( messageText, caption, yesButtonText, noButtonText, false, MessageType.Question );
         }
 
         public static bool? ShowDialog( string messageText, string caption, string yesButtonText, string noButtonText, bool includeCancelButton, MessageType mtType, Window owner = null, Style style = null )

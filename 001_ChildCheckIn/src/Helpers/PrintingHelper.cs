@@ -65,7 +65,7 @@ namespace ChildCheckIn.Helpers
                         else
                         {
                             IxvotraMessageBox.ShowDialog("Your printer does not support duplexing (automatically printing on both sides of the paper).\r\n\r\nPlease change your selection to print either the Front or the Inside of the card.  After it prints, place the paper back in the printer (usually 'face down') and print the other side.",
-                                "Printer Limitation", "", "", false, MessageType.Warning);
+                                "Printer Limitation", "", "", false, MessageType.Exclamation);
                         }
                     }
                     else

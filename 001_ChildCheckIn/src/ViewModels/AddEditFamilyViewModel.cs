@@ -447,7 +447,7 @@ namespace ChildCheckIn.ViewModels
                 message += "\r\n\r\nIf you wish to change an existing family's information, select the family from the list on the Main Screen and press the 'Modify Family Info' button.";
                 message += "\r\n\r\nIf the family is not listed on the Main Screen, select 'Display Inactive' below the list of names to see if the family has been marked as 'Inactive'.";
 
-                IxvotraMessageBox.ShowDialog(message, "Duplicate Family?", "", "", false, MessageType.Info);
+                IxvotraMessageBox.ShowDialog(message, "Duplicate Family?", "", "", false, MessageType.Information);
             }
         }
 
@@ -563,7 +563,7 @@ namespace ChildCheckIn.ViewModels
 
             if (printList.Count == 0)
             {
-                IxvotraMessageBox.ShowDialog("There are no badges selected to print.  Please check the boxes for the badges you would like to print.", "No Badges Selected", "", "", false, MessageType.Info);
+                IxvotraMessageBox.ShowDialog("There are no badges selected to print.  Please check the boxes for the badges you would like to print.", "No Badges Selected", "", "", false, MessageType.Information);
                 return;
             }
 
@@ -617,7 +617,7 @@ namespace ChildCheckIn.ViewModels
 
             if (printList.Count == 0)
             {
-                IxvotraMessageBox.ShowDialog("There are no badges selected to print.  Please check the boxes for the badges you would like to print.", "No Badges Selected", "", "", false, MessageType.Info);
+                IxvotraMessageBox.ShowDialog("There are no badges selected to print.  Please check the boxes for the badges you would like to print.", "No Badges Selected", "", "", false, MessageType.Information);
                 return;
             }
 
@@ -672,7 +672,7 @@ namespace ChildCheckIn.ViewModels
             // An empty section means neither the parent badge nor any child badge was selected.
             if (section.Blocks.Count == 0)
             {
-                IxvotraMessageBox.ShowDialog("There are no badges selected to print.  Please check the boxes for the badges you would like to print.", "No Badges Selected", "", "", false, MessageType.Info);
+                IxvotraMessageBox.ShowDialog("There are no badges selected to print.  Please check the boxes for the badges you would like to print.", "No Badges Selected", "", "", false, MessageType.Information);
                 return;
             }
 
@@ -716,7 +716,7 @@ namespace ChildCheckIn.ViewModels
 
             if (section.Blocks.Count == 0)
             {
-                IxvotraMessageBox.ShowDialog("There are no badges selected to print.  Please check the boxes for the badges you would like to print.", "No Badges Selected", "", "", false, MessageType.Info);
+                IxvotraMessageBox.ShowDialog("There are no badges selected to print.  Please check the boxes for the badges you would like to print.", "No Badges Selected", "", "", false, MessageType.Information);
                 return;
             }
 
@@ -856,7 +856,7 @@ namespace ChildCheckIn.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    IxvotraMessageBox.ShowDialog("Unable to save the list of Cities and corresponding Zip Codes.\r\nHere's some additional info:" + (ex.InnerException == null ? ex.Message : ex.InnerException.Message), "Invalid", "", "", false, MessageType.Info);
+                    IxvotraMessageBox.ShowDialog("Unable to save the list of Cities and corresponding Zip Codes.\r\nHere's some additional info:" + (ex.InnerException == null ? ex.Message : ex.InnerException.Message), "Invalid", "", "", false, MessageType.Information);
                 }
             }
         }

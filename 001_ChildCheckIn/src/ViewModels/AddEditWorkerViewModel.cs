@@ -269,7 +269,7 @@ namespace ChildCheckIn.ViewModels
 
                 // This is a warning only. Saving is not blocked here, since the exact-name check
                 // in FieldsVerified does that.
-                IxvotraMessageBox.ShowDialog(duplicateMessage, "Duplicate Worker?", "", "", false, MessageType.Question);
+                IxvotraMessageBox.ShowDialog(duplicateMessage, "Duplicate Worker?", "", "", false, MessageType.Information);
             }
         }
 
@@ -449,7 +449,7 @@ namespace ChildCheckIn.ViewModels
                 catch (Exception ex)
                 {
                     IxvotraMessageBox.ShowDialog("Unable to save the list of Cities and corresponding Zip Codes.\r\nHere's some additional info:" + 
-                        (ex.InnerException == null ? ex.Message : ex.InnerException.Message), "Invalid", "", "", false, MessageType.Question);
+                        (ex.InnerException == null ? ex.Message : ex.InnerException.Message), "Invalid", "", "", false, MessageType.Information);
                 }
             }
         }

@@ -560,7 +560,7 @@ namespace ChildCheckIn.ViewModels
 					(_isAddingClass == false && classList.First() != this.SelectedClass)
 				)
 				{
-					IxvotraMessageBox.ShowDialog("The class '" + className + "' is already set up.\r\nPlease enter a unique class name.", "Duplicate Class Name", "", "", false, MessageType.Warning);
+					IxvotraMessageBox.ShowDialog("The class '" + className + "' is already set up.\r\nPlease enter a unique class name.", "Duplicate Class Name", "", "", false, MessageType.Exclamation);
 
 					return true;
 				}
@@ -652,7 +652,7 @@ namespace ChildCheckIn.ViewModels
 
 			if (string.IsNullOrWhiteSpace(EditedClass.ClassName))
 			{
-				IxvotraMessageBox.ShowDialog("Please enter a class name.", "Missing Class Name", "", "", false, MessageType.Warning);
+				IxvotraMessageBox.ShowDialog("Please enter a class name.", "Missing Class Name", "", "", false, MessageType.Exclamation);
 
 				return false;
 			}
@@ -665,13 +665,13 @@ namespace ChildCheckIn.ViewModels
 				// Both ages at 0 counts as not set, since AddClass starts both at 0.
 				if (EditedClass.FromAge == 0 && EditedClass.ToAge == 0)
 				{
-					IxvotraMessageBox.ShowDialog("Please select the 'Age Range'.", "Missing Information", "", "", false, MessageType.Warning);
+					IxvotraMessageBox.ShowDialog("Please select the 'Age Range'.", "Missing Information", "", "", false, MessageType.Exclamation);
 
 					return false;
 				}
 				else if (EditedClass.ToAge < EditedClass.FromAge)
 				{
-					IxvotraMessageBox.ShowDialog("Please select a 'To' Age that is greater than or equal to the 'From' Age.", "Invalid Age Range", "", "", false, MessageType.Warning);
+					IxvotraMessageBox.ShowDialog("Please select a 'To' Age that is greater than or equal to the 'From' Age.", "Invalid Age Range", "", "", false, MessageType.Exclamation);
 
 					return false;
 				}
@@ -681,13 +681,13 @@ namespace ChildCheckIn.ViewModels
 				// GradeType.None marks a missing grade, and either end missing fails.
 				if (EditedClass.FromGrade == GradeType.None || EditedClass.ToGrade == GradeType.None)
 				{
-					IxvotraMessageBox.ShowDialog("Please select the 'Grade Range'.", "Missing Information", "", "", false, MessageType.Warning);
+					IxvotraMessageBox.ShowDialog("Please select the 'Grade Range'.", "Missing Information", "", "", false, MessageType.Exclamation);
 
 					return false;
 				}
 				else if (EditedClass.ToGrade < EditedClass.FromGrade)
 				{
-					IxvotraMessageBox.ShowDialog("Please select a 'To' Grade that is greater than or equal to the 'From' Grade.", "Invalid Grade Range", "", "", false, MessageType.Warning);
+					IxvotraMessageBox.ShowDialog("Please select a 'To' Grade that is greater than or equal to the 'From' Grade.", "Invalid Grade Range", "", "", false, MessageType.Exclamation);
 
 					return false;
 				}
@@ -702,7 +702,7 @@ namespace ChildCheckIn.ViewModels
 				EditedClass.Friday == false &&
 				EditedClass.Saturday == false)
 			{
-				IxvotraMessageBox.ShowDialog("Please select the day(s) of the week.", "Missing Information", "", "", false, MessageType.Warning);
+				IxvotraMessageBox.ShowDialog("Please select the day(s) of the week.", "Missing Information", "", "", false, MessageType.Exclamation);
 
 				return false;
 			}

@@ -131,7 +131,7 @@ namespace ChildCheckIn.Views
 
             // The city is removed only after the volunteer confirms with Delete.
             if (MessageBox.ShowDialog(string.Format("Delete '{0}' from the list?", City.Text), "Confirm Delete",
-                "Delete", "Don't Delete", false, MessageType.Confirmation) == true)
+                "Delete", "Don't Delete", false, MessageType.Question) == true)
                 _vm.DeleteCityFromList(City.Text);
         }
 
@@ -142,7 +142,7 @@ namespace ChildCheckIn.Views
                 return;
 
             if (MessageBox.ShowDialog(string.Format("Delete '{0}' from the list?", ZipCode.Text), "Confirm Delete",
-                "Delete", "Don't Delete", false, MessageType.Confirmation) == true)
+                "Delete", "Don't Delete", false, MessageType.Question) == true)
                 _vm.DeleteZipCodeFromList(ZipCode.Text);
         }
 

@@ -94,7 +94,7 @@ namespace ChildCheckIn.Views
 				                                        "Save",
 				                                        "Don't Save",
 				                                        false,
-				                                        MessageType.Instruction);
+				                                        MessageType.Question);
 				// Don't Save, or dismissing the box, lets the window close without validation.
 				if (result == true)
 				{

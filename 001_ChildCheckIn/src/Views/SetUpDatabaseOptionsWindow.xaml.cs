@@ -164,12 +164,12 @@ namespace ChildCheckIn.Views
       {
         if(string.IsNullOrWhiteSpace(_vm.PhotoPath))
         {
-          IxvotraMessageBox.ShowDialog("Please set up the path to the photos directory.", "Missing Photos Location", "", "", false, MessageType.Warning);
+          IxvotraMessageBox.ShowDialog("Please set up the path to the photos directory.", "Missing Photos Location", "", "", false, MessageType.Exclamation);
           e.Cancel = true;
         }
         else if(!Directory.Exists(_vm.PhotoPath))
         {
-          IxvotraMessageBox.ShowDialog("Please enter or select a valid path for the photos directory.", "Invalid Photos Location", "", "", false, MessageType.Warning);
+          IxvotraMessageBox.ShowDialog("Please enter or select a valid path for the photos directory.", "Invalid Photos Location", "", "", false, MessageType.Exclamation);
           e.Cancel = true;
         }
         else if(GlobalVariables.PhotoPath != _vm.PhotoPath)

@@ -252,7 +252,7 @@ namespace GarsaNor.Helpers
         /// Height wins when it is non-zero, so only one decode dimension is ever set and the aspect
         /// ratio is kept. For example, width 200 with height 0 decodes the image 200 pixels wide.
         /// </summary>
-        public static BitmapImage ResizeImage(string relativePath, int width, int height)
+        public static BitmapImage ResizeImage(string relativePath, int width, int height = 0)
         {
             var imageData = LoadImageData(relativePath);
 
