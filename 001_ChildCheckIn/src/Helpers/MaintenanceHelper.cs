@@ -62,8 +62,8 @@ namespace ChildCheckIn.Helpers
 						Families++;
 					}
 
-					// Each entity adds two to ProgressBarValue, one here and one inside
-					// SendProgressChangedEvent.
+					// Each entity adds one to ProgressBarValue, which SendProgressChangedEvent
+					// reports.
 					ProgressBarValue++;
 					SendProgressChangedEvent();
 				}
@@ -359,12 +359,11 @@ namespace ChildCheckIn.Helpers
 		{
 			if (ProgressChangedEvent != null)
 			{
-				// Raised with a null sender; the pre-increment makes each call add one more to
-				// ProgressBarValue.
+				// Raised with a null sender; the callers count, so the value is reported as is.
 				ProgressChangedEvent(null,
 					new ProgressChangedEventArgs()
 					{
-						ProgressValue = ++ProgressBarValue,
+						ProgressValue = ProgressBarValue,
 					});
 			}
 		}

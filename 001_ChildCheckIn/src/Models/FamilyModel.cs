@@ -458,7 +458,7 @@ namespace ChildCheckIn.Models {
             set {
                 _phone2Type = value;
                 OnPropertyChanged("Phone2Type");
-                if (_phone2Type == PhoneType.Unassigned) {
+                if (_phone2Type == PhoneType.None) {
                     Phone2Name = "";
                     Phone2Relationship = "";
                     EmergencyPhone = "(" + GlobalVariables.DefaultAreaCode + ")";
@@ -476,7 +476,7 @@ namespace ChildCheckIn.Models {
             set {
                 _phone3Type = value;
                 OnPropertyChanged("Phone3Type");
-                if (_phone3Type == PhoneType.Unassigned) {
+                if (_phone3Type == PhoneType.None) {
                     Phone3Name = "";
                     Phone3Number = "(" + GlobalVariables.DefaultAreaCode + ")";
                     Phone3Relationship = "";
@@ -494,7 +494,7 @@ namespace ChildCheckIn.Models {
             set {
                 _phone4Type = value;
                 OnPropertyChanged("Phone4Type");
-                if (_phone4Type == PhoneType.Unassigned) {
+                if (_phone4Type == PhoneType.None) {
                     Phone4Name = "";
                     Phone4Number = "(" + GlobalVariables.DefaultAreaCode + ")";
                     Phone4Relationship = "";
@@ -512,7 +512,7 @@ namespace ChildCheckIn.Models {
             set {
                 _phone5Type = value;
                 OnPropertyChanged("Phone5Type");
-                if (_phone5Type == PhoneType.Unassigned) {
+                if (_phone5Type == PhoneType.None) {
                     Phone5Name = "";
                     Phone5Number = "(" + GlobalVariables.DefaultAreaCode + ")";
                     Phone5Relationship = "";
@@ -530,7 +530,7 @@ namespace ChildCheckIn.Models {
             set {
                 _phone6Type = value;
                 OnPropertyChanged("Phone6Type");
-                if (_phone6Type == PhoneType.Unassigned) {
+                if (_phone6Type == PhoneType.None) {
                     Phone6Name = "";
                     Phone6Number = "(" + GlobalVariables.DefaultAreaCode + ")";
                     Phone6Relationship = "";
@@ -548,7 +548,7 @@ namespace ChildCheckIn.Models {
             set {
                 _phone7Type = value;
                 OnPropertyChanged("Phone7Type");
-                if (_phone7Type == PhoneType.Unassigned) {
+                if (_phone7Type == PhoneType.None) {
                     Phone7Name = "";
                     Phone7Number = "(" + GlobalVariables.DefaultAreaCode + ")";
                     Phone7Relationship = "";
@@ -566,7 +566,7 @@ namespace ChildCheckIn.Models {
             set {
                 _phone8Type = value;
                 OnPropertyChanged("Phone8Type");
-                if (_phone8Type == PhoneType.Unassigned) {
+                if (_phone8Type == PhoneType.None) {
                     Phone8Name = "";
                     Phone8Number = "(" + GlobalVariables.DefaultAreaCode + ")";
                     Phone8Relationship = "";
@@ -584,7 +584,7 @@ namespace ChildCheckIn.Models {
             set {
                 _phone9Type = value;
                 OnPropertyChanged("Phone9Type");
-                if (_phone9Type == PhoneType.Unassigned) {
+                if (_phone9Type == PhoneType.None) {
                     Phone9Name = "";
                     Phone9Number = "(" + GlobalVariables.DefaultAreaCode + ")";
                     Phone9Relationship = "";
@@ -602,7 +602,7 @@ namespace ChildCheckIn.Models {
             set {
                 _phone10Type = value;
                 OnPropertyChanged("Phone10Type");
-                if (_phone10Type == PhoneType.Unassigned) {
+                if (_phone10Type == PhoneType.None) {
                     Phone10Name = "";
                     Phone10Number = "(" + GlobalVariables.DefaultAreaCode + ")";
                     Phone10Relationship = "";

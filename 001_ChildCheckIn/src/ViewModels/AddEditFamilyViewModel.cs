@@ -119,7 +119,6 @@ namespace ChildCheckIn.ViewModels
             {
                 _selectedFamilyModel = value;
                 OnPropertyChanged("SelectedFamilyModel");
-                OnPropertyChanged("GuardiansPicture");
                 // Setting the family also reloads its children from the database. This replaces
                 // ChildList and selects the first child.
                 LoadChildList();
@@ -461,7 +460,7 @@ namespace ChildCheckIn.ViewModels
 
             // Batch printing to the printer requires at least one child to be ticked. Other print
             // choices skip this rule.
-            if (_printChildrensBadges && _printChoiceSelection== PrintChoice.Printer)
+            if (_printChildrensBadges && _printChoiceSelection== PrintChoice.BatchPrint)
             {
                 //  there needs to be at least one child selected to do batch printing
                 if (!areChildrenSelected)
@@ -814,9 +813,13 @@ namespace ChildCheckIn.ViewModels
 
             // The file is loaded from disk, rotated 90 degrees clockwise, and saved back over the
             // same path.
-            System.Drawing.Image image = System.Drawing.Image.FromFile(path);
-            image.RotateFlip(System.Drawing.RotateFlipType.Rotate90FlipNone);
-            image.Save(path);
+            // Read through memory, as the worker twin does, so the file is not held open when saved.
+            using (var stream = new MemoryStream(File.ReadAllBytes(path)))
+            using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
+            {
+                image.RotateFlip(System.Drawing.RotateFlipType.Rotate90FlipNone);
+                image.Save(path);
+            }
 
             // The path is assigned to itself. This makes the setter fire again, so the bound photo
             // reloads the file that was just rotated.

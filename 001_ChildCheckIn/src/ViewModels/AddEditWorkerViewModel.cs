@@ -63,7 +63,7 @@ namespace ChildCheckIn.ViewModels
             }
         }
         public bool IsModifyingWorker { get; set; }
-        private PrintChoice _printChoiceSelection = null;
+        private PrintChoice _printChoiceSelection;
         public PrintChoice PrintChoiceSelection 
         {
             get { return _printChoiceSelection; }
@@ -81,7 +81,6 @@ namespace ChildCheckIn.ViewModels
             {
                 _selectedWorkerModel = value;
                 OnPropertyChanged("SelectedWorkerModel");
-                OnPropertyChanged("WorkersPicture");
             }
         }
         public AddEditWorkerWindow View { get; set; }
@@ -379,7 +378,7 @@ namespace ChildCheckIn.ViewModels
             // Only the file name is stored on the worker, so a picture outside PhotoPath is copied
             // there. Otherwise it could not be found by name later.
             if (Path.GetDirectoryName(openFileDialog.FileName) != initialDirectory &&
-                 !File.Exists(initialDirectory + Path.GetFileName(openFileDialog.FileName)))
+                 !File.Exists(Path.Combine(initialDirectory, Path.GetFileName(openFileDialog.FileName))))
             {
                 string newPath = Path.Combine(initialDirectory, Path.GetFileName(openFileDialog.FileName));
                 try

@@ -355,7 +355,7 @@ namespace ChildCheckIn.ViewModels
                 var execElements = new List<string> { ".ade", ".adp", ".bat", ".chm", ".cmd", ".com", ".cpl", ".exe", ".hta", ".ins", ".isp", ".jar", ".jse", ".lib", ".lnk", ".mde", ".msc", ".msp", ".mst", ".pif", ".scr", ".sct", ".shb", ".sys", ".vb", ".vbe", ".vbs", ".vxd", ".wsc", ".wsf", ".wsh" };
                 // Blocked files are skipped in the loop and reported once, after all files are
                 // handled.
-                if (execElements.Contains(fi.Extension))
+                if (execElements.Contains(fi.Extension.ToLowerInvariant()))
                 {
                     hadBlockedFileType = true;
                 }

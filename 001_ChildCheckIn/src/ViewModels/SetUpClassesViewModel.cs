@@ -1,7 +1,6 @@
 using ChildCheckIn.Data;
 using ChildCheckIn.Models;
 using ChildCheckIn.Views;
-using MemberPortal;
 using GarsaNor;
 using System;
 using System.Collections.Generic;

@@ -609,6 +609,8 @@ namespace ChildCheckIn.Views
             }
             _vm.SaveChildCheckIns();
             _vm.SaveWorkerCheckIns();
+            // Only the backup question below may leave null: an earlier box's answer does not count.
+            GarsaNor.IxvotraMessageBox.RealDialogResult = false;
             // A backup is offered only when the database is reachable and the computer name is
             // ".", meaning the local machine.
             if (_vm.IsDatabaseAvailable && GlobalVariables.ComputerName == ".")

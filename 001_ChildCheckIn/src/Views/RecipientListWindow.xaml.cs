@@ -46,7 +46,7 @@ namespace ChildCheckIn.Views
         private void HelpButtonClick(object sender, RoutedEventArgs e)
         {
             //Launches different help depending on the type of mail setup being performed
-            if (_vm.TypeOfCard == MailType.BirthdayCards)
+            if (_vm.TypeOfCard == MailType.Birthday)
                 System.Windows.Forms.Help.ShowHelp(null, "ChildCheckIn.chm", System.Windows.Forms.HelpNavigator.Topic, "BirthdayCardsAndLabels.htm");
             else if (_vm.TypeOfCard == MailType.MailingLabels)
                 System.Windows.Forms.Help.ShowHelp(null, "ChildCheckIn.chm", System.Windows.Forms.HelpNavigator.Topic, "MailingLabels.htm");
