@@ -18,7 +18,7 @@ namespace GarsaNor.Views
     private static readonly DependencyProperty HighlightedColorProperty = DependencyProperty.Register(
       "HighlightedColor", typeof(Color), typeof(LinkLabel), new PropertyMetadata(Colors.Gray));
 
-    private static readonly DependencyProperty LabelTextProperty = DependencyProperty.Register(
+    public static readonly DependencyProperty LabelTextProperty = DependencyProperty.Register(
       "LabelText", typeof(string), typeof(LinkLabel));
 
     private static readonly DependencyProperty TagInfoProperty = DependencyProperty.Register(
