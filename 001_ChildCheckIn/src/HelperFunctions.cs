@@ -36,16 +36,8 @@ namespace ChildCheckIn
 		/// <returns>The age in months</returns>
 		public static int ChildsAgeInMonths(DateTime childsDateOfBirth)
 		{
-			// Throws on Feb 29 birthdays in a non-leap year, because that date cannot be built.
-			var birthday = new DateTime(DateTime.Today.Year, childsDateOfBirth.Month, childsDateOfBirth.Day);
-
-			// Example: born 2020-05-10, today 2024-08-20 gives 48 + 3 = 51. Day of month counts
-			// only through the birthday comparison.
-			if (birthday <= DateTime.Today)
-				// next birthday is this year
-				return (DateTime.Today.Year - childsDateOfBirth.Year) * 12 + Math.Abs(DateTime.Today.Month - birthday.Month);
-			// next birthday is next year
-			return (DateTime.Today.Year - childsDateOfBirth.Year) * 12 - Math.Abs(DateTime.Today.Month - birthday.Month);
+			// Same rule as ChildsAgeInMonthsOnDate, measured today.
+			return ChildsAgeInMonthsOnDate(DateTime.Today, childsDateOfBirth);
 		}
 
 		/// <summary>
@@ -72,15 +64,11 @@ namespace ChildCheckIn
 		/// <returns>The age in months</returns>
 		public static int ChildsAgeInMonthsOnDate(DateTime date, DateTime childsDateOfBirth)
 		{
-			// Same rule as ChildsAgeInMonths but measured at the given date; a Feb 29 birth date
-			// throws when that year is not a leap year.
-			var birthday = new DateTime(date.Year, childsDateOfBirth.Month, childsDateOfBirth.Day);
-
-			if (birthday <= date)
-				// next birthday is this year
-				return (date.Year - childsDateOfBirth.Year) * 12 + Math.Abs(date.Month - birthday.Month);
-			// next birthday is next year
-			return (date.Year - childsDateOfBirth.Year) * 12 - Math.Abs(date.Month - birthday.Month);
+			// Whole months, going back one while the day of the month has not come yet. Example: born
+			// 2020-05-10, on 2024-08-20 gives 51 and on 2024-08-05 gives 50. No date is built, so a
+			// Feb 29 birth date works in any year.
+			return (date.Year - childsDateOfBirth.Year) * 12 + date.Month - childsDateOfBirth.Month
+				- (date.Day < childsDateOfBirth.Day ? 1 : 0);
 		}
 
 		/// <summary>

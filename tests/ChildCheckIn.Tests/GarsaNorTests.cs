@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Xml.Serialization;
+using GarsaNor;
+using GarsaNor.Helpers;
+using Xunit;
+
+namespace ChildCheckIn.Tests
+{
+    /// <summary>
+    /// Checks the public calls of GarsaNor that are free of WPF types.
+    /// </summary>
+    public class GarsaNorTests
+    {
+        #region Tests
+
+        [Fact]
+        public void BindableClassBase_RaisesPropertyChangedWithTheCallersName()
+        {
+            var bindable = new Bindable();
+
+            Assert.PropertyChanged(bindable, "Name", () => bindable.Name = "Anna");
+        }
+
+        [Theory]
+        [InlineData("2 3/4", 2.75)]
+        [InlineData("1/3", 1.0 / 3)]
+        public void MathHelper_ConvertsBetweenDecimalsAndMixedNumbers(string mixedNumber, double value)
+        {
+            Assert.Equal(mixedNumber, MathHelper.ConvertDecimalToMixedNumber(value));
+            Assert.Equal(value, MathHelper.ConvertMixedNumberToDecimal(mixedNumber));
+        }
+
+        [Fact]
+        public void SerializationHelper_ReadsBackWhatItWrote()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            var serializer = new XmlSerializer(typeof(string[]));
+            try
+            {
+                SerializationHelper.Serialize(folder, "settings.xml", serializer, new[] { "a", "b" });
+
+                Assert.Equal(new[] { "a", "b" }, (string[])SerializationHelper.Deserialize(folder, "settings.xml", serializer));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        #endregion
+
+        #region Helpers
+
+        private class Bindable : BindableClassBase
+        {
+            private string _name;
+
+            public string Name
+            {
+                get { return _name; }
+                set
+                {
+                    _name = value;
+                    OnPropertyChanged();
+                }
+            }
+        }
+
+        #endregion
+    }
+}
