@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using ChildCheckIn.Data;
 using GarsaNor;
 
@@ -110,6 +111,42 @@ namespace ChildCheckIn.Models
         public string ChildsName
         {
             get { return (FirstName + " " + LastName).Trim(); }
+        }
+
+        /// <summary>
+        /// The child's allergies and special needs in one line for the badges, such as
+        /// "Peanuts, Asthma, Bees"; empty when there are none. The Other entries show their text.
+        /// </summary>
+        public string AllergiesAndSpecialNeeds
+        {
+            get
+            {
+                var needs = new List<string>();
+                var flags = new[]
+                {
+                    Tuple.Create(HasAllergy, "Allergy"), Tuple.Create(HasCornAllergy, "Corn"),
+                    Tuple.Create(HasEggAllergy, "Eggs"), Tuple.Create(HasFishAllergy, "Fish"),
+                    Tuple.Create(HasFruitAllergy, "Fruit"), Tuple.Create(HasGarlicAllergy, "Garlic"),
+                    Tuple.Create(HasLatexAllergy, "Latex"), Tuple.Create(HasMilkAllergy, "Milk"),
+                    Tuple.Create(HasOatAllergy, "Oats"), Tuple.Create(HasPeanutAllergy, "Peanuts"),
+                    Tuple.Create(HasShellfishAllergy, "Shellfish"), Tuple.Create(HasSoyAllergy, "Soy"),
+                    Tuple.Create(HasTreeNutAllergy, "Tree Nuts"), Tuple.Create(HasWheatAllergy, "Wheat"),
+                    Tuple.Create(HasOtherAllergy, string.IsNullOrWhiteSpace(OtherAllergy) ? "Other Allergy" : OtherAllergy.Trim()),
+                    Tuple.Create(HasAdhd, "ADHD"), Tuple.Create(HasAsthma, "Asthma"),
+                    Tuple.Create(HasAutism, "Autism"), Tuple.Create(HasDiabetes, "Diabetes"),
+                    Tuple.Create(HasHearingLoss, "Hearing Loss"), Tuple.Create(HasSpeechImpairment, "Speech Impairment"),
+                    Tuple.Create(HasVisionImpairment, "Vision Impairment"),
+                    Tuple.Create(HasOtherSpecialNeed, string.IsNullOrWhiteSpace(OtherSpecialNeed) ? "Other Special Need" : OtherSpecialNeed.Trim())
+                };
+                foreach (var flag in flags)
+                {
+                    if (flag.Item1)
+                    {
+                        needs.Add(flag.Item2);
+                    }
+                }
+                return string.Join(", ", needs);
+            }
         }
 
         public DateTime DateOfBirth

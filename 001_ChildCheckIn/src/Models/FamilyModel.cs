@@ -121,6 +121,22 @@ namespace ChildCheckIn.Models {
         public string FamilyId { get; set; }
 
 
+        /// <summary>
+        /// The guardians as the badges print them, such as "Ann and Bob Smith" or
+        /// "Ann Smith and Bob Jones" when the second guardian's last name differs.
+        /// </summary>
+        public string GuardiansNames {
+            get {
+                if (String.IsNullOrWhiteSpace(Name2)) {
+                    return (Name1 + " " + FamilyName).Trim();
+                }
+                string lastName2 = String.IsNullOrWhiteSpace(Guardian2LastName) ? FamilyName : Guardian2LastName;
+                return lastName2 == FamilyName
+                    ? (Name1 + " and " + Name2 + " " + FamilyName).Trim()
+                    : (Name1 + " " + FamilyName + " and " + Name2 + " " + lastName2).Trim();
+            }
+        }
+
         private string _guardian2LastName;
         public string Guardian2LastName {
             get { return _guardian2LastName; }

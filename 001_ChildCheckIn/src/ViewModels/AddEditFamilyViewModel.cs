@@ -71,7 +71,7 @@ namespace ChildCheckIn.ViewModels
                 // guardian 2 are offered only once a second guardian's name exists.
                 List<string> list = new List<string>{ "", "Home", "Guardian 1 Cell", "Guardian 1 Work" };
 
-                if (!string.IsNullOrWhiteSpace(SelectedFamilyModel.Name2))
+                if (SelectedFamilyModel != null && !string.IsNullOrWhiteSpace(SelectedFamilyModel.Name2))
                 {
                     list.Add("Guardian 2 Cell");
                     list.Add("Guardian 2 Work");
@@ -118,6 +118,9 @@ namespace ChildCheckIn.ViewModels
             set
             {
                 _selectedFamilyModel = value;
+                // The phone types come first, so the phone type box has its list before its
+                // selection is matched.
+                OnPropertyChanged("PhoneTypeList");
                 OnPropertyChanged("SelectedFamilyModel");
                 // Setting the family also reloads its children from the database. This replaces
                 // ChildList and selects the first child.
