@@ -1,3 +1,6 @@
+using System;
+using System.Data.SqlClient;
+using System.IO;
 using System.Windows;
 using System.Windows.Media.Imaging;
 
@@ -96,6 +99,49 @@ namespace ChildCheckIn
 		/// The name of the video device
 		/// </summary>
 		public static string VideoDevice { get; set; }
+		#endregion
+
+		#region Methods
+
+		/// <summary>
+		/// The name of the database that CreateDatabase.sql creates.
+		/// </summary>
+		public const string DatabaseName = "ChildCheckIn";
+
+		/// <summary>
+		/// Builds the connection string of the database on the given SQL Server computer ("." is this
+		/// computer), signing in with the Windows account.
+		/// </summary>
+		public static string BuildConnectionString(string computerName)
+		{
+			var builder = new SqlConnectionStringBuilder
+			{
+				DataSource = computerName,
+				InitialCatalog = DatabaseName,
+				IntegratedSecurity = true,
+				MultipleActiveResultSets = true
+			};
+			return builder.ConnectionString;
+		}
+
+		/// <summary>
+		/// Reads ComputerName, PhotoPath and VideoDevice from the program's user settings and builds
+		/// ConnectionString from the computer name. An empty photo path becomes a Photos folder in the
+		/// shared documents, created when missing.
+		/// </summary>
+		public static void LoadLocalSettings()
+		{
+			var settings = Properties.Settings.Default;
+			ComputerName = string.IsNullOrWhiteSpace(settings.ComputerName) ? "." : settings.ComputerName;
+			PhotoPath = settings.PhotoPath;
+			if (string.IsNullOrWhiteSpace(PhotoPath))
+			{
+				PhotoPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), "ChildCheckIn", "Photos");
+				Directory.CreateDirectory(PhotoPath);
+			}
+			VideoDevice = settings.VideoDevice;
+			ConnectionString = BuildConnectionString(ComputerName);
+		}
 		#endregion
 	}
 }
