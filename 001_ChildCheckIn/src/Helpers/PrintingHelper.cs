@@ -22,9 +22,9 @@ namespace ChildCheckIn.Helpers
         /// <summary>
         /// Prints the card section on a single 816 x 1056 page through the print dialog. When
         /// duplex is requested, nothing prints unless the chosen queue supports two-sided
-        /// short-edge printing.
+        /// short-edge printing. Returns whether the document was sent to the printer.
         /// </summary>
-        public static void PrintCards(Block cardSection, string jobDescription, bool duplex)
+        public static bool PrintCards(Block cardSection, string jobDescription, bool duplex)
         {
             try
             {
@@ -61,6 +61,7 @@ namespace ChildCheckIn.Helpers
                         {
                             printDialog.PrintTicket.Duplexing = Duplexing.TwoSidedShortEdge;
                             printDialog.PrintDocument(dps.DocumentPaginator, jobDescription);
+                            return true;
                         }
                         else
                         {
@@ -69,7 +70,10 @@ namespace ChildCheckIn.Helpers
                         }
                     }
                     else
+                    {
                         printDialog.PrintDocument(dps.DocumentPaginator, jobDescription);
+                        return true;
+                    }
                 }
             }
             catch (Exception e)
@@ -78,6 +82,7 @@ namespace ChildCheckIn.Helpers
                 // one.
                 IxvotraMessageBox.ShowDialog(string.Format("Unable to print cards.\r\n\r\nAdditional Info: {0}", e.InnerException == null ? e.Message : e.InnerException.Message), "Trouble Printing", "", "", false, MessageType.Error);
             }
+            return false;
         }
 
         #endregion cards
