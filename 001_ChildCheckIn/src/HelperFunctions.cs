@@ -41,6 +41,32 @@ namespace ChildCheckIn
 		}
 
 		/// <summary>
+		/// Turns a predefined date range into its first and last day as seen from today: weeks run
+		/// Sunday to Saturday, quarters are calendar quarters.
+		/// </summary>
+		public static void GetDateRange(DateRangeChoice choice, DateTime today, out DateTime fromDate, out DateTime toDate)
+		{
+			DateTime week = today.Date.AddDays(-(int)today.DayOfWeek);
+			DateTime month = new DateTime(today.Year, today.Month, 1);
+			DateTime quarter = month.AddMonths(-((today.Month - 1) % 3));
+			DateTime year = new DateTime(today.Year, 1, 1);
+			switch (choice)
+			{
+				case DateRangeChoice.LastWeek: fromDate = week.AddDays(-7); toDate = week.AddDays(-1); break;
+				case DateRangeChoice.ThisWeek: fromDate = week; toDate = week.AddDays(6); break;
+				case DateRangeChoice.NextWeek: fromDate = week.AddDays(7); toDate = week.AddDays(13); break;
+				case DateRangeChoice.LastMonth: fromDate = month.AddMonths(-1); toDate = month.AddDays(-1); break;
+				case DateRangeChoice.ThisMonth: fromDate = month; toDate = month.AddMonths(1).AddDays(-1); break;
+				case DateRangeChoice.NextMonth: fromDate = month.AddMonths(1); toDate = month.AddMonths(2).AddDays(-1); break;
+				case DateRangeChoice.LastQuarter: fromDate = quarter.AddMonths(-3); toDate = quarter.AddDays(-1); break;
+				case DateRangeChoice.ThisQuarter: fromDate = quarter; toDate = quarter.AddMonths(3).AddDays(-1); break;
+				case DateRangeChoice.NextQuarter: fromDate = quarter.AddMonths(3); toDate = quarter.AddMonths(6).AddDays(-1); break;
+				case DateRangeChoice.LastYear: fromDate = year.AddYears(-1); toDate = year.AddDays(-1); break;
+				default: fromDate = year; toDate = year.AddYears(1).AddDays(-1); break;
+			}
+		}
+
+		/// <summary>
 		/// Calculates the Age In Years for a child/member/worker
 		/// </summary>
 		/// <param name="date">The due date</param>
