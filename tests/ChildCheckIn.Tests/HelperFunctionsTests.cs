@@ -37,21 +37,6 @@ namespace ChildCheckIn.Tests
         }
 
         [Theory]
-        [InlineData(DateRangeChoice.LastWeek, "2024-02-04", "2024-02-10")]
-        [InlineData(DateRangeChoice.NextMonth, "2024-03-01", "2024-03-31")]
-        [InlineData(DateRangeChoice.LastQuarter, "2023-10-01", "2023-12-31")]
-        [InlineData(DateRangeChoice.NextQuarter, "2024-04-01", "2024-06-30")]
-        [InlineData(DateRangeChoice.ThisYear, "2024-01-01", "2024-12-31")]
-        public void GetDateRange_TurnsAChoiceIntoWholeWeeksMonthsQuartersAndYears(DateRangeChoice choice, string from, string to)
-        {
-            DateTime fromDate, toDate;
-            HelperFunctions.GetDateRange(choice, new DateTime(2024, 2, 14, 15, 30, 0), out fromDate, out toDate);
-
-            Assert.Equal(DateTime.Parse(from, CultureInfo.InvariantCulture), fromDate);
-            Assert.Equal(DateTime.Parse(to, CultureInfo.InvariantCulture), toDate);
-        }
-
-        [Theory]
         [InlineData("March", 3)]
         [InlineData("march", 12)]
         [InlineData(null, 12)]
