@@ -27,10 +27,7 @@ namespace ChildCheckIn
 				return;
 			}
 
-			GlobalVariables.ComputerName = ChildCheckIn.Properties.Settings.Default.ComputerName;
-			GlobalVariables.PhotoPath = ChildCheckIn.Properties.Settings.Default.PhotoPath;
-			GlobalVariables.VideoDevice = ChildCheckIn.Properties.Settings.Default.VideoDevice;
-			GlobalVariables.ConnectionString = GlobalVariables.BuildConnectionString(GlobalVariables.ComputerName);
+			GlobalVariables.LoadLocalSettings();
 
 			// DataGridContextHelper registers itself in its static constructor; running it here
 			// makes the registration happen before any grid is shown.

@@ -1410,7 +1410,7 @@ namespace ChildCheckIn.ViewModels
                 PrintClassesOnSeparatePage = parameters.PrintClassesOnSeparatePage,
                 ProgramId = parameters.SelectedProgram == null ? -1 : parameters.SelectedProgram.ProgramId,
                 ReportName = parameters.ReportName,
-                ReportStream = GetReportStream(reportType),
+                ReportStream = ReportVewerViewModel.GetReportStream(reportType),
                 SortChildrenByLastName = parameters.SortChildrenByLastName,
                 ToDate = parameters.ToDate
             };
@@ -1488,14 +1488,6 @@ namespace ChildCheckIn.ViewModels
                 new { Type = family.Phone10Type, Number = family.Phone10Number }
             };
             return phones.Where(phone => phone.Type == phoneType && !string.IsNullOrWhiteSpace(phone.Number)).Select(phone => phone.Number).FirstOrDefault() ?? "";
-        }
-
-        /// <summary>
-        /// The report definitions are embedded in the program, one per report, named by ReportChoice.
-        /// </summary>
-        private static Stream GetReportStream(ReportChoice reportType)
-        {
-            return Assembly.GetExecutingAssembly().GetManifestResourceStream("ChildCheckIn.Reports." + reportType + ".xaml");
         }
 
         private static bool IsClassHeldOn(Class heldClass, DayOfWeek day)
