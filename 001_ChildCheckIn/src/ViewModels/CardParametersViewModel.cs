@@ -947,7 +947,7 @@ namespace ChildCheckIn.ViewModels
                     {
                         DateTime from, to;
                         if (UsePredefinedDates)
-                            GetPredefinedDates(SelectedDateRangeChoice, out from, out to);
+                            HelperFunctions.GetDateRange(SelectedDateRangeChoice, DateTime.Today, out from, out to);
                         else
                         {
                             from = FromDate.Value;
@@ -972,32 +972,6 @@ namespace ChildCheckIn.ViewModels
                 }
             }
             RecipientList = recipients;
-        }
-
-        /// <summary>
-        /// The calendar week (Sunday to Saturday), month, quarter or year a choice names.
-        /// </summary>
-        private static void GetPredefinedDates(DateRangeChoice choice, out DateTime from, out DateTime to)
-        {
-            var today = DateTime.Today;
-            var week = today.AddDays(-(int)today.DayOfWeek);
-            var month = new DateTime(today.Year, today.Month, 1);
-            var quarter = new DateTime(today.Year, (today.Month - 1) / 3 * 3 + 1, 1);
-            var year = new DateTime(today.Year, 1, 1);
-            switch (choice)
-            {
-                case DateRangeChoice.LastWeek: from = week.AddDays(-7); to = week.AddDays(-1); break;
-                case DateRangeChoice.ThisWeek: from = week; to = week.AddDays(6); break;
-                case DateRangeChoice.NextWeek: from = week.AddDays(7); to = week.AddDays(13); break;
-                case DateRangeChoice.LastMonth: from = month.AddMonths(-1); to = month.AddDays(-1); break;
-                case DateRangeChoice.ThisMonth: from = month; to = month.AddMonths(1).AddDays(-1); break;
-                case DateRangeChoice.NextMonth: from = month.AddMonths(1); to = month.AddMonths(2).AddDays(-1); break;
-                case DateRangeChoice.LastQuarter: from = quarter.AddMonths(-3); to = quarter.AddDays(-1); break;
-                case DateRangeChoice.ThisQuarter: from = quarter; to = quarter.AddMonths(3).AddDays(-1); break;
-                case DateRangeChoice.NextQuarter: from = quarter.AddMonths(3); to = quarter.AddMonths(6).AddDays(-1); break;
-                case DateRangeChoice.LastYear: from = year.AddYears(-1); to = year.AddDays(-1); break;
-                default: from = year; to = year.AddYears(1).AddDays(-1); break;
-            }
         }
 
         /// <summary>

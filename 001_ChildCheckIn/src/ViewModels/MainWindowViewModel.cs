@@ -408,38 +408,43 @@ namespace ChildCheckIn.ViewModels
             }
 
             var badgeList = new List<IBadge>();
+            var previewList = new List<IBadge>();
             List<string> familyIds;
             List<int> childIds;
             List<string> workerIds;
             using (var dataContext = new IXVOTRAEntities(GlobalVariables.ConnectionString))
             {
                 List<Family> families = dataContext.Families.Include(family => family.Children).Where(family => family.ToBePrinted).OrderBy(family => family.FamilyName).ToList();
-                foreach (Family family in families)
-                {
-                    badgeList.Add(new PermanentParentBadge
-                    {
-                        BadgeFamilyModel = ToFamilyModel(family),
-                        ChildList = family.Children.Select(child => ToChildModel(child, family.FamilyName)).ToList()
-                    });
-                }
-
                 List<Child> children = dataContext.Children.Include(child => child.Family).Where(child => child.ToBePrinted).OrderBy(child => child.FirstName).ToList();
-                foreach (Child child in children)
-                {
-                    ChildModel childModel = ToChildModel(child, child.Family.FamilyName);
-                    badgeList.Add(new PermanentChildBadge
-                    {
-                        BadgeChildModel = childModel,
-                        BadgeFamilyModel = ToFamilyModel(child.Family),
-                        ChildList = new List<ChildModel> { childModel }
-                    });
-                }
-
                 List<Worker> workers = dataContext.Workers.Where(worker => worker.ToBePrinted).OrderBy(worker => worker.LastName).ToList();
-                foreach (Worker worker in workers)
+
+                // The preview shows one set of badges and the print takes the other: a badge's
+                // layout can have only one parent.
+                foreach (List<IBadge> badges in new[] { badgeList, previewList })
                 {
-                    string className = dataContext.Classes.Where(workerClass => workerClass.ClassNum == worker.ClassNum).Select(workerClass => workerClass.ClassName).FirstOrDefault();
-                    badgeList.Add(new PermanentWorkerBadge { BadgeWorkerModel = ToWorkerModel(worker, className) });
+                    foreach (Family family in families)
+                    {
+                        badges.Add(new PermanentParentBadge
+                        {
+                            BadgeFamilyModel = ToFamilyModel(family),
+                            ChildList = family.Children.Select(child => ToChildModel(child, family.FamilyName)).ToList()
+                        });
+                    }
+                    foreach (Child child in children)
+                    {
+                        ChildModel childModel = ToChildModel(child, child.Family.FamilyName);
+                        badges.Add(new PermanentChildBadge
+                        {
+                            BadgeChildModel = childModel,
+                            BadgeFamilyModel = ToFamilyModel(child.Family),
+                            ChildList = new List<ChildModel> { childModel }
+                        });
+                    }
+                    foreach (Worker worker in workers)
+                    {
+                        string className = dataContext.Classes.Where(workerClass => workerClass.ClassNum == worker.ClassNum).Select(workerClass => workerClass.ClassName).FirstOrDefault();
+                        badges.Add(new PermanentWorkerBadge { BadgeWorkerModel = ToWorkerModel(worker, className) });
+                    }
                 }
 
                 familyIds = families.Select(family => family.FamilyNum).ToList();
@@ -458,7 +463,8 @@ namespace ChildCheckIn.ViewModels
             {
                 Owner = View,
                 BadgeList = badgeList,
-                PrintList = badgeList.Cast<UIElement>().ToList(),
+                DisplayPrintOption = true,
+                PrintList = previewList.Cast<UIElement>().ToList(),
                 ReportChoice = ReportChoice.BatchPrintBadges,
                 Title = "Batch Print Badges",
                 WindowHeight = 700,
@@ -572,6 +578,7 @@ namespace ChildCheckIn.ViewModels
             DisplayReport(ReportChoice.AttendanceReport, new ReportParametersWindow
             {
                 ReportType = ReportChoice.AttendanceReport,
+                ShowAgeRange = true,
                 ShowClassGenderChoices = true,
                 ShowClassList = true,
                 ShowDates = true,
@@ -586,6 +593,8 @@ namespace ChildCheckIn.ViewModels
             DisplayReport(ReportChoice.AttendanceRollBookReport, new ReportParametersWindow
             {
                 ReportType = ReportChoice.AttendanceRollBookReport,
+                ShowAgeRange = true,
+                ShowClassGenderChoices = true,
                 ShowClassList = true,
                 ShowDates = true,
                 ShowNameSortingChoice = true,
@@ -595,8 +604,8 @@ namespace ChildCheckIn.ViewModels
         }
 
         /// <summary>
-        /// After the splash, when the settings ask for it: the children whose birthdays fell in the
-        /// last BirthdayReminderDays days; the birthday cards follow when the user asks for them.
+        /// After the splash, when the settings ask for it: the children whose birthdays fall in the
+        /// next BirthdayReminderDays days; the birthday cards follow when the user asks for them.
         /// </summary>
         public void DisplayBirthdayReminders()
         {
@@ -611,7 +620,7 @@ namespace ChildCheckIn.ViewModels
             {
                 selectedCard = dataContext.AppSettingsChildCheckIns.Select(settings => settings.BirthdayCardFileName).FirstOrDefault();
                 bool includeInactive = GlobalVariables.IncludeInactiveForBirthdayReminders;
-                List<DateTime> reminderDays = Enumerable.Range(0, Math.Max(0, GlobalVariables.BirthdayReminderDays) + 1).Select(day => DateTime.Today.AddDays(-day)).ToList();
+                List<DateTime> reminderDays = Enumerable.Range(0, Math.Max(0, GlobalVariables.BirthdayReminderDays) + 1).Select(day => DateTime.Today.AddDays(day)).ToList();
                 foreach (Child child in dataContext.Children.Include(child => child.Family).Where(child => includeInactive || !child.Family.InactiveCCI).ToList())
                 {
                     if (reminderDays.Any(day => day.Month == child.DOB.Month && day.Day == child.DOB.Day))
@@ -645,7 +654,7 @@ namespace ChildCheckIn.ViewModels
             };
             if (reminderView.ShowDialog() == true)
             {
-                PrintBirthdayCards();
+                new CardParametersViewModel { TypeOfCard = MailType.Birthday, View = View }.DisplayRecipients(reminderView.RecipientList);
             }
         }
 
@@ -654,9 +663,11 @@ namespace ChildCheckIn.ViewModels
             DisplayReport(ReportChoice.ChildReport, new ReportParametersWindow
             {
                 ReportType = ReportChoice.ChildReport,
+                IndividualReportChoiceSelection = IndividualReportChoice.Child,
                 ShowClassGenderChoices = true,
                 ShowGroupByChoices = true,
                 ShowIncludeInactiveChoice = true,
+                ShowIndividualListChoice = true,
                 ShowNameSortingChoice = true
             });
         }
@@ -668,7 +679,8 @@ namespace ChildCheckIn.ViewModels
                 ReportType = ReportChoice.FamilyReport,
                 IndividualReportChoiceSelection = IndividualReportChoice.Family,
                 ShowIncludeInactiveChoice = true,
-                ShowIndividualListChoice = true
+                ShowIndividualListChoice = true,
+                ShowNameSortingChoice = true
             });
         }
 
@@ -682,7 +694,9 @@ namespace ChildCheckIn.ViewModels
             DisplayReport(ReportChoice.MissingPhotoReport, new ReportParametersWindow
             {
                 ReportType = ReportChoice.MissingPhotoReport,
+                ShowClassList = true,
                 ShowNumAttendanceChoices = true,
+                ShowProgramList = true,
                 TimesText = "weeks"
             });
         }
@@ -724,7 +738,7 @@ namespace ChildCheckIn.ViewModels
                 ShowDates = true,
                 ShowNumAttendanceChoices = true,
                 ShowProgramList = true,
-                TimesText = "times"
+                TimesText = "times or fewer"
             });
         }
 
@@ -734,9 +748,9 @@ namespace ChildCheckIn.ViewModels
             {
                 ReportType = ReportChoice.WorkerReport,
                 IndividualReportChoiceSelection = IndividualReportChoice.Worker,
-                IsWorkerChoiceAvailable = true,
                 ShowIncludeInactiveChoice = true,
-                ShowIndividualListChoice = true
+                ShowIndividualListChoice = true,
+                ShowNameSortingChoice = true
             });
         }
 
@@ -918,6 +932,7 @@ namespace ChildCheckIn.ViewModels
             {
                 Owner = View,
                 DisplayNumCopies = true,
+                DisplayPrintOption = true,
                 PrintButtonTooltip = "Print the Family Info Form",
                 PrintList = new List<UIElement> { new FamilyInfoForm() },
                 ReportChoice = ReportChoice.FamilyInfoForm,
@@ -1273,21 +1288,18 @@ namespace ChildCheckIn.ViewModels
         }
 
         /// <summary>
-        /// A new database or photo folder is checked and read again when the window asks for it.
+        /// The database is checked and read again afterwards: the window's ListReloadRequired only
+        /// tells of a new photo folder, while a restore or another computer name changes the data too.
         /// </summary>
         public void ShowSetupDatabaseOptionsScreen()
         {
             FinalizeCheckInInfo();
-            var window = new SetUpDatabaseOptionsWindow { Owner = View };
-            window.ShowDialog();
-            if (window.ListReloadRequired)
+            new SetUpDatabaseOptionsWindow { Owner = View }.ShowDialog();
+            CheckDatabase();
+            if (IsDatabaseAvailable && !IsDatabaseMismatched)
             {
-                CheckDatabase();
-                if (IsDatabaseAvailable && !IsDatabaseMismatched)
-                {
-                    LoadSettings();
-                    LoadLists();
-                }
+                LoadSettings();
+                LoadLists();
             }
         }
 
@@ -1743,7 +1755,7 @@ namespace ChildCheckIn.ViewModels
             }
         }
 
-        private static ChildModel ToChildModel(Child child, string familyName)
+        internal static ChildModel ToChildModel(Child child, string familyName)
         {
             return new ChildModel
             {

@@ -202,6 +202,8 @@ namespace ChildCheckIn.ViewModels
                 IsDeviceFound = false;
                 View.VideoCapElement.VideoCaptureSource = SelectedDevice;
                 GlobalVariables.VideoDevice = SelectedDevice;
+                Properties.Settings.Default.VideoDevice = SelectedDevice;
+                Properties.Settings.Default.Save();
             }
             finally
             {
