@@ -1058,7 +1058,45 @@ namespace ChildCheckIn.ViewModels
             {
                 List<Child> childList = dataContext.Children.Where(child => child.FamilyNum == _selectedFamilyModel.FamilyId).OrderBy(child => child.FirstName).ToList();
                 List<ChildModel> tempList = new List<ChildModel>();
-                foreach (ChildModel childModel in childList.Select(child => MainWindowViewModel.ToChildModel(child, child.Family.FamilyName)).ToList())
+                foreach (ChildModel childModel in childList.Select(child => new ChildModel
+                {
+                    CheckedIn = false,
+                    CheckedOut = false,
+                    ChildId = child.ChildNum,
+                    DateOfBirth = child.DOB,
+                    FamilyName = child.Family.FamilyName,
+                    FirstName = child.FirstName,
+                    Gender = (GenderType)child.Gender,
+                    Grade = (GradeType)child.Grade,
+                    HasAdhd = child.HasAdhd,
+                    HasAllergy = child.HasAllergy,
+                    HasAsthma = child.HasAsthma,
+                    HasAutism = child.HasAutism,
+                    HasCornAllergy = child.HasCornAllergy,
+                    HasDiabetes = child.HasDiabetes,
+                    HasEggAllergy = child.HasEggAllergy,
+                    HasFishAllergy = child.HasFishAllergy,
+                    HasFruitAllergy = child.HasFruitAllergy,
+                    HasGarlicAllergy = child.HasGarlicAllergy,
+                    HasHearingLoss = child.HasHearingLoss,
+                    HasLatexAllergy = child.HasLatexAllergy,
+                    HasMilkAllergy = child.HasMilkAllergy,
+                    HasOatAllergy = child.HasOatAllergy,
+                    HasOtherAllergy = child.HasOtherAllergy,
+                    HasOtherSpecialNeed = child.HasOtherSpecialNeed,
+                    HasPeanutAllergy = child.HasPeanutAllergy,
+                    HasShellfishAllergy = child.HasShellfishAllergy,
+                    HasSoyAllergy = child.HasSoyAllergy,
+                    HasSpeechImpairment = child.HasSpeechImpairment,
+                    HasTreeNutAllergy = child.HasTreeNutAllergy,
+                    HasVisionImpairment = child.HasVisionImpairment,
+                    HasWheatAllergy = child.HasWheatAllergy,
+                    LastName = child.LastName,
+                    NeedsBadgePrinted = child.ToBePrinted,
+                    OtherAllergy = child.OtherAllergy,
+                    OtherSpecialNeed = child.OtherSpecialNeed,
+                    PicturePath = child.Picture
+                }).ToList())
                 {
                     childModel.NeedsBadgePrintedChangedEvent += ChildModelNeedsBadgePrintedChangedEvent;
                     tempList.Add(childModel);
