@@ -644,9 +644,6 @@ namespace ChildCheckIn.ViewModels
                 try
                 {
                     dbContext.SaveChanges();
-                    // Reads the number back by first name, last name and address. If another
-                    // worker shares all three, the first match's number may be taken instead.
-                    SelectedWorkerModel.WorkerId = dbContext.Workers.Where(savedWorker => savedWorker.FirstName == SelectedWorkerModel.FirstName && savedWorker.LastName == SelectedWorkerModel.LastName && savedWorker.Address == SelectedWorkerModel.Address).Select(savedWorker => savedWorker.WorkerNum).FirstOrDefault();
                     // From here on a second save updates this row rather than inserting another
                     // worker.
                     IsModifyingWorker = true;

@@ -383,10 +383,10 @@ namespace ChildCheckIn.ViewModels
 
 		public void Initialize()
 		{
-			LoadClassList();
-			// Programs load after classes, so the SelectedClass set during LoadClassList finds an
-			// empty ProgramList and gets no SelectedProgram.
+			// Programs load first, so the first class selected by LoadClassList shows its own
+			// program, which Apply would otherwise replace with "None".
 			LoadProgramsList("None");
+			LoadClassList();
 		}
 
 		public void ModifyClass()
