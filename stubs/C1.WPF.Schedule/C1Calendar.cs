@@ -15,8 +15,9 @@ namespace C1.WPF.Schedule
 
         public C1Calendar()
         {
-            Background = Brushes.Transparent;
-            Content = _calendar;
+            // A ContentControl's template draws no Background, so a transparent Border takes the
+            // mouse: clicks and the ToolTip reach this control, not the calendar underneath.
+            Content = new Border { Background = Brushes.Transparent, Child = _calendar };
             SelectedDates = new DateList();
         }
 

@@ -162,9 +162,9 @@ namespace ChildCheckIn.Helpers
         /// <summary>
         /// Prints permanent badges on a letter-size page with photo quality. Unlike the other
         /// letter-size jobs, no media size is set and the paginator page size is left at its
-        /// default.
+        /// default. Returns whether the badges were sent to the printer.
         /// </summary>
-        public static void PrintPermanentBadges(Block badgeSection)
+        public static bool PrintPermanentBadges(Block badgeSection)
         {
             try
             {
@@ -187,6 +187,7 @@ namespace ChildCheckIn.Helpers
                     if (printDialog.ShowDialog() == true && !printDialog.PrintQueue.PrintingIsCancelled)
                     {
                         printDialog.PrintDocument(dps.DocumentPaginator, "Permanent Badges");
+                        return true;
                     }
                 }
                 else // use the pre-assigned printer (if it exists)
@@ -204,6 +205,7 @@ namespace ChildCheckIn.Helpers
                         {
                             printDialog.PrintQueue = printer;
                             Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => { printDialog.PrintDocument(dps.DocumentPaginator, "Permanent Badges"); }));
+                            return true;
                         }
                     }
                 }
@@ -212,13 +214,15 @@ namespace ChildCheckIn.Helpers
             {
                 IxvotraMessageBox.ShowDialog(string.Format("Unable to print badges.\r\n\r\nAdditional Info: {0}", e.InnerException == null ? e.Message : e.InnerException.Message), "Trouble Printing", "", "", false, MessageType.Error);
             }
+            return false;
         }
 
         /// <summary>
         /// Prints temporary badges on a label page of 384 x 204 units (4 x 2.125 inches). The label
-        /// ticket settings are applied only after a printer has been chosen.
+        /// ticket settings are applied only after a printer has been chosen. Returns whether the badges
+        /// were sent to the printer.
         /// </summary>
-        public static void PrintTemporaryBadges(Block badgeSection)
+        public static bool PrintTemporaryBadges(Block badgeSection)
         {
             try
             {
@@ -277,6 +281,7 @@ namespace ChildCheckIn.Helpers
                         printDialog.PrintTicket.PageResolution = new PageResolution(300, 600);
 
                         printDialog.PrintDocument(dps.DocumentPaginator, "Temporary Badges");
+                        return true;
                     }
                 }
                 else // use the pre-assigned printer (if it exists)
@@ -328,6 +333,7 @@ namespace ChildCheckIn.Helpers
                             printDialog.PrintTicket.PageResolution = new PageResolution(300, 600);
 
                             Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => printDialog.PrintDocument(dps.DocumentPaginator, "Temporary Badges")));
+                            return true;
                         }
                     }
                 }
@@ -336,6 +342,7 @@ namespace ChildCheckIn.Helpers
             {
                 IxvotraMessageBox.ShowDialog(string.Format("Unable to print badges.\r\n\r\nAdditional Info: {0}", e.InnerException == null ? e.Message : e.InnerException.Message), "Trouble Printing", "", "", false, MessageType.Error);
             }
+            return false;
         }
 
 

@@ -222,7 +222,8 @@ namespace ChildCheckIn.ViewModels
         }
 
         /// <summary>
-        /// The child selected in the children's list; selecting one selects the child's family.
+        /// The child selected in the children's list; selecting one while that list is shown selects
+        /// the child's family (a reload restoring the child leaves the guardians' choice alone).
         /// </summary>
         public ChildModel SelectedChildModel
         {
@@ -231,7 +232,7 @@ namespace ChildCheckIn.ViewModels
             {
                 _selectedChildModel = value;
                 OnPropertyChanged("SelectedChildModel");
-                if (_selectedChildModel != null)
+                if (_selectedChildModel != null && SelectedListType == ListType.Children)
                 {
                     SelectedFamilyModel = FamilyList.FirstOrDefault(family => family.FamilyId == _selectedChildModel.FamilyNum);
                 }
@@ -1697,7 +1698,10 @@ namespace ChildCheckIn.ViewModels
                 }
                 section.Blocks.Add(new BlockUIContainer(badgeControl.UIElementToPrint));
             }
-            PrintingHelper.PrintTemporaryBadges(section);
+            if (!PrintingHelper.PrintTemporaryBadges(section))
+            {
+                return;
+            }
             foreach (TemporaryBadgeModel badge in badges)
             {
                 badge.CheckMarkImage = GlobalVariables.GreenCheckMark;

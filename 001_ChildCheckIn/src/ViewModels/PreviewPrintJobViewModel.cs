@@ -163,11 +163,9 @@ namespace ChildCheckIn.ViewModels
                         section.Blocks.Add(container);
                     }
 
-                    PrintingHelper.PrintPermanentBadges(section);
-
-                    // Set only after the badge print call returns, so a throw from it leaves
-                    // Printed false. The family form path never sets it.
-                    Printed = true;
+                    // Set only when the badges went to a printer, so a cancelled print dialog or a
+                    // failure leaves Printed false. The family form path never sets it.
+                    Printed = PrintingHelper.PrintPermanentBadges(section);
                     break;
             }
         }

@@ -61,8 +61,8 @@ namespace ChildCheckIn.Views
         private void WindowActivated(object sender, EventArgs e)
         {
             // Clears any wait cursor left by the caller, which would otherwise stay over this
-            // window.
-            Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
+            // window; null gives every control its own cursor again.
+            Mouse.OverrideCursor = null;
         }
 
         private void WindowLoaded(object sender, RoutedEventArgs e)
