@@ -1759,7 +1759,7 @@ namespace ChildCheckIn.ViewModels
             }
         }
 
-        internal static ChildModel ToChildModel(Child child, string familyName)
+        private static ChildModel ToChildModel(Child child, string familyName)
         {
             return new ChildModel
             {
