@@ -1,8 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Data.Entity.Core.Mapping;
 using System.Data.Entity.Core.Metadata.Edm;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml;
 using ChildCheckIn.Data;
 using Xunit;
@@ -76,6 +79,23 @@ namespace ChildCheckIn.Tests
                 Assert.Contains("[ZipCode] AS [ZipCode]", context.ZipCodes.ToString());
                 Assert.Contains("[CheckInTime] AS [CheckInTime]", context.CheckInTimes.ToString());
                 Assert.Contains("[version] AS [version]", context.Versions.ToString());
+            }
+        }
+
+        [Fact]
+        public void CreateDatabaseScript_CreatesEveryTableAndColumnOfTheStoreModel()
+        {
+            var script = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CreateDatabase.sql"));
+            var store = new StoreItemCollection(new[] { ReadResource("ChildCheckIn.ssdl") });
+            foreach (var entitySet in store.GetItems<EntityContainer>().Single().BaseEntitySets.OfType<EntitySet>())
+            {
+                var tableName = entitySet.Table ?? entitySet.Name;
+                var table = Regex.Match(script, @"CREATE TABLE \[dbo\]\.\[" + tableName + @"\]\s*\((.*?)\n\);", RegexOptions.Singleline);
+                Assert.True(table.Success, tableName);
+                foreach (var column in entitySet.ElementType.Properties)
+                {
+                    Assert.Matches(@"\n\s*\[" + column.Name + @"\] ", table.Groups[1].Value);
+                }
             }
         }
 

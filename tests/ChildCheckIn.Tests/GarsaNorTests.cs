@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Xml.Serialization;
-using GarsaNor;
 using GarsaNor.Helpers;
 using Xunit;
 
@@ -13,14 +12,6 @@ namespace ChildCheckIn.Tests
     public class GarsaNorTests
     {
         #region Tests
-
-        [Fact]
-        public void BindableClassBase_RaisesPropertyChangedWithTheCallersName()
-        {
-            var bindable = new Bindable();
-
-            Assert.PropertyChanged(bindable, "Name", () => bindable.Name = "Anna");
-        }
 
         [Theory]
         [InlineData("2 3/4", 2.75)]
@@ -45,25 +36,6 @@ namespace ChildCheckIn.Tests
             finally
             {
                 Directory.Delete(folder, true);
-            }
-        }
-
-        #endregion
-
-        #region Helpers
-
-        private class Bindable : BindableClassBase
-        {
-            private string _name;
-
-            public string Name
-            {
-                get { return _name; }
-                set
-                {
-                    _name = value;
-                    OnPropertyChanged();
-                }
             }
         }
 

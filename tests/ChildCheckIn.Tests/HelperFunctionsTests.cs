@@ -93,8 +93,8 @@ namespace ChildCheckIn.Tests
         /// <summary>
         /// A next-class class measures the age at January 1st; before this year's move-on date
         /// (a specific date, 1, or the nth weekday of a month, 2) the child counts as a year younger.
-        /// The move-on date is today when not before, otherwise the next possible one, and the
-        /// before cases are skipped when none is left this year.
+        /// The move-on date is today when not before, otherwise the next possible one; when none is
+        /// left this year, the case left, a move-on date reached, is asserted instead.
         /// </summary>
         [Theory]
         [InlineData(1, 1, false)]
@@ -104,19 +104,26 @@ namespace ChildCheckIn.Tests
         public void IsChildInClass_MovesOnAtTheMoveOnDate(int moveToClassType, int ageType, bool before)
         {
             var today = DateTime.Today;
-            var moveOn = today.AddDays(before ? 1 : 0);
-            if (moveToClassType == 2)
+            DateTime MoveOnDate(bool isBefore)
             {
-                moveOn = today.AddDays(before ? 7 : 0);
-                while (moveOn.Day > 28)
+                var date = today.AddDays(isBefore ? 1 : 0);
+                if (moveToClassType == 2)
                 {
-                    moveOn = moveOn.AddDays(before ? 7 : -7);
+                    date = today.AddDays(isBefore ? 7 : 0);
+                    while (date.Day > 28)
+                    {
+                        date = date.AddDays(isBefore ? 7 : -7);
+                    }
                 }
+
+                return date;
             }
 
+            var moveOn = MoveOnDate(before);
             if (moveOn.Year != today.Year)
             {
-                return;
+                before = false;
+                moveOn = MoveOnDate(false);
             }
 
             var monthName = CultureInfo.InvariantCulture.DateTimeFormat.GetMonthName(moveOn.Month);

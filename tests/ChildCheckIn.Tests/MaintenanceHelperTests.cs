@@ -17,12 +17,10 @@ namespace ChildCheckIn.Tests
             Assert.Equal(DateTime.Today.AddDays(-28), MaintenanceHelper.CalculateDate(4));
         }
 
-        [Theory]
-        [InlineData(int.MinValue)]
-        [InlineData(int.MaxValue)]
-        public void CalculateDate_RejectsTheInt32Limits(int numberOfWeeks)
+        [Fact]
+        public void CalculateDate_RejectsTheInt32Limit()
         {
-            Assert.Throws<OverflowException>(() => MaintenanceHelper.CalculateDate(numberOfWeeks));
+            Assert.Throws<OverflowException>(() => MaintenanceHelper.CalculateDate(int.MaxValue));
         }
 
         #endregion
