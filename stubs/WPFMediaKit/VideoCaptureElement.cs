@@ -60,10 +60,5 @@ namespace WPFMediaKit.DirectShow.Controls
         {
             VideoCaptureSource = null;
         }
-
-        protected virtual void OnNewVideoSample(VideoSampleArgs e)
-        {
-            NewVideoSample?.Invoke(this, e);
-        }
     }
 }

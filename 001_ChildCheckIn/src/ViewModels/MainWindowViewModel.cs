@@ -564,6 +564,10 @@ namespace ChildCheckIn.ViewModels
 
         public void DisplayAttendanceChartReport()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             DisplayReport(ReportChoice.AttendanceChartReport, new ReportParametersWindow
             {
                 ReportType = ReportChoice.AttendanceChartReport,
@@ -576,6 +580,10 @@ namespace ChildCheckIn.ViewModels
 
         public void DisplayAttendanceReport()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             DisplayReport(ReportChoice.AttendanceReport, new ReportParametersWindow
             {
                 ReportType = ReportChoice.AttendanceReport,
@@ -591,6 +599,10 @@ namespace ChildCheckIn.ViewModels
 
         public void DisplayAttendanceRollBookReport()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             DisplayReport(ReportChoice.AttendanceRollBookReport, new ReportParametersWindow
             {
                 ReportType = ReportChoice.AttendanceRollBookReport,
@@ -661,6 +673,10 @@ namespace ChildCheckIn.ViewModels
 
         public void DisplayChildReport()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             DisplayReport(ReportChoice.ChildReport, new ReportParametersWindow
             {
                 ReportType = ReportChoice.ChildReport,
@@ -675,6 +691,10 @@ namespace ChildCheckIn.ViewModels
 
         public void DisplayFamilyReport()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             DisplayReport(ReportChoice.FamilyReport, new ReportParametersWindow
             {
                 ReportType = ReportChoice.FamilyReport,
@@ -687,11 +707,19 @@ namespace ChildCheckIn.ViewModels
 
         public void DisplayInactiveReport()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             DisplayReport(ReportChoice.InactiveReport, new ReportParametersWindow { ReportType = ReportChoice.InactiveReport });
         }
 
         public void DisplayMissingPhotoReport()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             DisplayReport(ReportChoice.MissingPhotoReport, new ReportParametersWindow
             {
                 ReportType = ReportChoice.MissingPhotoReport,
@@ -731,6 +759,10 @@ namespace ChildCheckIn.ViewModels
 
         public void DisplayVisitorReport()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             DisplayReport(ReportChoice.VisitorReport, new ReportParametersWindow
             {
                 ReportType = ReportChoice.VisitorReport,
@@ -745,6 +777,10 @@ namespace ChildCheckIn.ViewModels
 
         public void DisplayWorkerReport()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             DisplayReport(ReportChoice.WorkerReport, new ReportParametersWindow
             {
                 ReportType = ReportChoice.WorkerReport,
@@ -914,6 +950,10 @@ namespace ChildCheckIn.ViewModels
 
         public void PrintBirthdayCards()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             new MailingLabelParametersWindow
             {
                 Owner = View,
@@ -945,6 +985,10 @@ namespace ChildCheckIn.ViewModels
 
         public void PrintMailingLabels()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             new MailingLabelParametersWindow
             {
                 Owner = View,
@@ -958,6 +1002,10 @@ namespace ChildCheckIn.ViewModels
 
         public void PrintMissYouCards()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             new MailingLabelParametersWindow
             {
                 Owner = View,
@@ -1164,6 +1212,10 @@ namespace ChildCheckIn.ViewModels
 
         public void SendEmail()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             new SendEmailWindow { Owner = View }.ShowDialog();
         }
 
@@ -1187,6 +1239,10 @@ namespace ChildCheckIn.ViewModels
 
         public void ShowAddFamilyScreen()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             FinalizeCheckInInfo();
             var window = new AddEditFamilyWindow
             {
@@ -1207,6 +1263,10 @@ namespace ChildCheckIn.ViewModels
 
         public void ShowAddWorkerScreen()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             FinalizeCheckInInfo();
             var window = new AddEditWorkerWindow
             {
@@ -1271,6 +1331,10 @@ namespace ChildCheckIn.ViewModels
 
         public void ShowSetupAttendanceDeletionScreen()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             new SetUpAttendanceDeletionWindow { Owner = View }.ShowDialog();
             LoadLists();
             LoadAttendance();
@@ -1278,11 +1342,19 @@ namespace ChildCheckIn.ViewModels
 
         public void ShowSetUpCheckInTimesScreen()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             new SetUpCheckInTimesWindow { Owner = View }.ShowDialog();
         }
 
         public void ShowSetUpClassesScreen()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             FinalizeCheckInInfo();
             new SetUpClassesWindow { Owner = View }.ShowDialog();
             LoadLists();
@@ -1306,11 +1378,19 @@ namespace ChildCheckIn.ViewModels
 
         public void ShowSetupEmailSettingsScreen()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             new SetupEmailSettingsWindow { Owner = View }.ShowDialog();
         }
 
         public void ShowSetupInactiveDeletionScreen()
         {
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
+            {
+                return;
+            }
             FinalizeCheckInInfo();
             new SetUpInactiveFamiliesWindow { Owner = View }.ShowDialog();
             LoadLists();
@@ -1321,11 +1401,12 @@ namespace ChildCheckIn.ViewModels
         /// </summary>
         public void ShowSetupOptionsScreen()
         {
-            new SetUpOptionsWindow { Owner = View }.ShowDialog();
-            if (IsDatabaseAvailable && !IsDatabaseMismatched)
+            if (!IsDatabaseAvailable || IsDatabaseMismatched)
             {
-                LoadSettings();
+                return;
             }
+            new SetUpOptionsWindow { Owner = View }.ShowDialog();
+            LoadSettings();
         }
 
         public void ShowWorkersList()

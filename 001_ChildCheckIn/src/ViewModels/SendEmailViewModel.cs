@@ -467,13 +467,16 @@ namespace ChildCheckIn.ViewModels
             }
 
             // The worker puts an exception in Result when a send fails. With no exception, no send
-            // failed, and the window closes with DialogResult true.
+            // failed, and the window, when still open, closes with DialogResult true.
             var ex = e.Result as Exception;
             if (ex == null)
             {
                 GarsaNor.IxvotraMessageBox.ShowDialog("Message sent.", "Success", "", "", false, GarsaNor.MessageType.Information);
-                View.DialogResult = true;
-                View.Close();
+                if (View.IsVisible)
+                {
+                    View.DialogResult = true;
+                    View.Close();
+                }
             }
             else
             {

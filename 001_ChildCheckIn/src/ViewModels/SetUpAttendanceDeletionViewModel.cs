@@ -145,8 +145,14 @@ namespace ChildCheckIn.ViewModels
 			}
 		}
 
-		public void SaveSettings()
+		public bool SaveSettings()
 		{
+			if (NumWeeksRetainCheckIns < 1)
+			{
+				IxvotraMessageBox.ShowDialog("Please enter the number of weeks of attendance records to keep.", "Invalid", "", "", false, MessageType.Exclamation);
+				return false;
+			}
+
 			using (var db = new IXVOTRAEntities(GlobalVariables.ConnectionString))
 			{
 				var appSettings = db.AppSettingsChildCheckIns.FirstOrDefault();
@@ -157,6 +163,8 @@ namespace ChildCheckIn.ViewModels
 					db.SaveChanges();
 				}
 			}
+
+			return true;
 		}
 
 		private void DeleteAttendanceCompleted(object sender, RunWorkerCompletedEventArgs e)

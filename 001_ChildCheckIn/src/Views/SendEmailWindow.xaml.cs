@@ -120,6 +120,7 @@ namespace ChildCheckIn.Views
 
 		private void WindowClosing(object sender, CancelEventArgs e)
 		{
+			_vm.CancelSend();
 		}
 		#endregion
 

@@ -62,13 +62,15 @@ namespace ChildCheckIn.Views
 
     /// <summary>
     /// Settings are saved before DialogResult is set, because setting DialogResult closes a modal
-    /// dialog.
+    /// dialog. The window stays open when SaveSettings returns false.
     /// </summary>
     private void OkButtonClick(object sender, RoutedEventArgs e)
     {
-      _vm.SaveSettings();
-      DialogResult = true;
-      Close();
+      if (_vm.SaveSettings())
+      {
+        DialogResult = true;
+        Close();
+      }
     }
 
     #endregion //Methods
