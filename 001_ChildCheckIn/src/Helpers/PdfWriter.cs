@@ -29,14 +29,19 @@ namespace ChildCheckIn.Helpers
             var pages = new List<List<string>> { new List<string>() };
             foreach (var line in lines)
             {
-                if (line == "\f" || pages.Last().Count == LinesPerPage)
+                // A line whose cells wrap goes on a new page unless all its lines fit; it is parted only when longer than a page.
+                var rows = Wrap(line);
+                for (int k = 0; k < rows.Count; k++)
                 {
-                    if (pages.Last().Count > 0)
-                        pages.Add(new List<string>());
-                    if (line == "\f")
-                        continue;
+                    if (line == "\f" || pages.Last().Count == LinesPerPage || k == 0 && pages.Last().Count + rows.Count > LinesPerPage)
+                    {
+                        if (pages.Last().Count > 0)
+                            pages.Add(new List<string>());
+                        if (line == "\f")
+                            continue;
+                    }
+                    pages.Last().Add(rows[k]);
                 }
-                pages.Last().Add(line);
             }
 
             // Objects 1 to 3 are the catalog, the page tree and the font; each page then takes two,
@@ -55,12 +60,10 @@ namespace ChildCheckIn.Helpers
                 {
                     var cells = page[i].Split('\t');
                     double width = (PageWidth - 2 * Margin) / cells.Length;
-                    int maxChars = (int)(width / (FontSize * 0.5)) - 1;
                     for (int j = 0; j < cells.Length; j++)
                     {
-                        var text = cells[j].Length > maxChars ? cells[j].Substring(0, maxChars) : cells[j];
                         content.AppendFormat("1 0 0 1 {0} {1} Tm ({2}) Tj\n", Number(Margin + j * width),
-                            Number(PageHeight - Margin - (i + 1) * LineHeight), Escape(text));
+                            Number(PageHeight - Margin - (i + 1) * LineHeight), Escape(cells[j]));
                     }
                 }
                 content.Append("ET");
@@ -81,6 +84,25 @@ namespace ChildCheckIn.Helpers
             Append(output, string.Format("xref\n0 {0}\n0000000000 65535 f \n{1}trailer\n<< /Size {0} /Root 1 0 R >>\nstartxref\n{2}\n%%EOF\n",
                 objects.Count + 1, string.Concat(offsets.Select(offset => offset.ToString("D10") + " 00000 n \n")), xref));
             output.WriteTo(stream);
+        }
+
+        /// <summary>
+        /// The lines a line takes: each cell's text goes on in its own column, parted at a space where it
+        /// can be, else within a word; a column holds at least one character.
+        /// </summary>
+        private static List<string> Wrap(string line)
+        {
+            var cells = line.Split('\t');
+            int maxChars = System.Math.Max(1, (int)((PageWidth - 2 * Margin) / cells.Length / (FontSize * 0.5)) - 1);
+            var parts = cells.Select(cell => new List<string>()).ToList();
+            for (int j = 0; j < cells.Length; j++)
+                for (var text = cells[j]; parts[j].Count == 0 || text.Length > 0; )
+                {
+                    int length = text.Length <= maxChars ? text.Length : text.LastIndexOf(' ', maxChars) > 0 ? text.LastIndexOf(' ', maxChars) : maxChars;
+                    parts[j].Add(text.Substring(0, length));
+                    text = text.Substring(length).TrimStart();
+                }
+            return Enumerable.Range(0, parts.Max(part => part.Count)).Select(row => string.Join("\t", parts.Select(part => row < part.Count ? part[row] : ""))).ToList();
         }
 
         private static void Append(Stream stream, string text)

@@ -400,6 +400,13 @@ namespace ChildCheckIn.ViewModels
                 return string.IsNullOrWhiteSpace(phoneNumber) ? null : ((string)typeof(Family).GetProperty("Phone" + number + "Name").GetValue(family) ?? "Phone") + ": " + phoneNumber;
             };
             Func<string, string, string> labeled = (label, value) => string.IsNullOrWhiteSpace(value) ? null : label + ": " + value;
+            // The first two phones carry their own types, labeled as the family window shows them; the second also its name.
+            var phoneTypes = new Converters.PhoneTypeToStringConverter();
+            Func<int, string, string, string> typed = (type, name, number) =>
+            {
+                var label = (string)phoneTypes.Convert((PhoneType)type, typeof(string), null, CultureInfo.CurrentCulture) + (string.IsNullOrWhiteSpace(name) ? "" : " (" + name + ")");
+                return label == "" && string.IsNullOrWhiteSpace(number) ? null : (label == "" ? "" : label + ": ") + number;
+            };
 
             _groups = new List<ReportGroup> { Group(null, families.OrderBy(family => family.FamilyName).ThenBy(family => family.Name1)
                 .Select(family => new[]
@@ -407,7 +414,7 @@ namespace ChildCheckIn.ViewModels
                     Lines(family.FamilyName, family.FamilyNum),
                     Lines(Name(family.Name1, family.FamilyName), string.IsNullOrWhiteSpace(family.Name2) ? null : Name(family.Name2, family.Guardian2LastName ?? family.FamilyName)),
                     Lines(family.Address, CityLine(family.City, family.State, family.ZipCode)),
-                    Lines(new[] { labeled("Home", family.HomePhone), labeled("Cell", family.CellPhone), labeled("Work", family.WorkPhone), labeled("Emergency", family.EmergencyPhone) }
+                    Lines(new[] { typed(family.Phone1Type, null, family.HomePhone), labeled("Cell", family.CellPhone), labeled("Work", family.WorkPhone), typed(family.Phone2Type, family.Phone2Name, family.EmergencyPhone) }
                         .Concat(Enumerable.Range(3, 8).Select(number => phone(family, number))).ToArray()),
                     family.EmailAddress,
                     Lines(family.Children.Select(child => Name(child.FirstName, child.LastName)).OrderBy(name => name).ToArray()),
