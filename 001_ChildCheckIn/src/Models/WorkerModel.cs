@@ -117,8 +117,7 @@ namespace ChildCheckIn.Models
         }
 
         /// <summary>
-        /// No change notice is raised for this property when DefaultClassNum changes, so bound
-        /// views keep the old name until they re-read it.
+        /// Read from DefaultClassNum, whose setter raises the change notice for this property.
         /// </summary>
         public string DefaultClassName
         {
@@ -146,9 +145,10 @@ namespace ChildCheckIn.Models
             {
                 _defaultClassNum = value;
                 OnPropertyChanged("DefaultClassNum");
-                // HasDefaultClass is computed from the class number, so it is raised here to make
-                // bindings re-read it.
+                // HasDefaultClass and DefaultClassName are computed from the class number, so they
+                // are raised here to make bindings re-read them.
                 OnPropertyChanged("HasDefaultClass");
+                OnPropertyChanged("DefaultClassName");
             }
         }
 

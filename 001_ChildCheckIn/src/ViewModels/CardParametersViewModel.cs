@@ -790,10 +790,11 @@ namespace ChildCheckIn.ViewModels
                         position = 0;
                 }
 
-                var label = new StackPanel { Width = LabelWidth, Height = LabelHeight, Margin = new Thickness(12, 10, 6, 0) };
-                label.Children.Add(new TextBlock { Text = recipient.Name });
-                label.Children.Add(new TextBlock { Text = recipient.Address });
-                label.Children.Add(new TextBlock { Text = string.Format("{0}, {1} {2}", recipient.City, recipient.State, recipient.ZipCode) });
+                // Each line keeps within the label, its width less the margins, and is trimmed there.
+                var label = new StackPanel { Width = LabelWidth - 12 - 6, Height = LabelHeight, Margin = new Thickness(12, 10, 6, 0) };
+                label.Children.Add(new TextBlock { Text = recipient.Name, TextTrimming = TextTrimming.CharacterEllipsis });
+                label.Children.Add(new TextBlock { Text = recipient.Address, TextTrimming = TextTrimming.CharacterEllipsis });
+                label.Children.Add(new TextBlock { Text = string.Format("{0}, {1} {2}", recipient.City, recipient.State, recipient.ZipCode), TextTrimming = TextTrimming.CharacterEllipsis });
                 Canvas.SetLeft(label, LabelLeftMargin + position % 3 * (LabelWidth + LabelColumnGap));
                 Canvas.SetTop(label, LabelTopMargin + position / 3 * LabelHeight);
                 sheet.Children.Add(label);

@@ -624,7 +624,8 @@ namespace ChildCheckIn.ViewModels
                 List<DateTime> reminderDays = Enumerable.Range(0, Math.Max(0, GlobalVariables.BirthdayReminderDays) + 1).Select(day => DateTime.Today.AddDays(day)).ToList();
                 foreach (Child child in dataContext.Children.Include(child => child.Family).Where(child => includeInactive || !child.Family.InactiveCCI).ToList())
                 {
-                    if (reminderDays.Any(day => day.Month == child.DOB.Month && day.Day == child.DOB.Day))
+                    // A 29 February birthday counts as the 28th in other years, as the card list does.
+                    if (reminderDays.Any(day => day.Month == child.DOB.Month && Math.Min(child.DOB.Day, DateTime.DaysInMonth(day.Year, day.Month)) == day.Day))
                     {
                         recipientList.Add(new CardModel
                         {
@@ -645,6 +646,13 @@ namespace ChildCheckIn.ViewModels
             if (recipientList.Count == 0)
             {
                 return;
+            }
+            if (string.IsNullOrEmpty(selectedCard))
+            {
+                // No card chosen yet: the one the birthday card screen offers first.
+                var birthdayCards = new CardParametersViewModel { TypeOfCard = MailType.Birthday };
+                birthdayCards.Initialize();
+                selectedCard = birthdayCards.SelectedCard;
             }
 
             var reminderView = new BirthdayReminderView
