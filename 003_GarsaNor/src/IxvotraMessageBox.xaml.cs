@@ -19,8 +19,7 @@ namespace GarsaNor
     public partial class IxvotraMessageBox
     {
         /// <summary>
-        /// Every static ShowDialog overwrites this. The layout handler resizes this instance rather
-        /// than its sender's window.
+        /// Every static ShowDialog overwrites this.
         /// </summary>
         private static IxvotraMessageBox _msgBox;
 
@@ -66,8 +65,12 @@ namespace GarsaNor
         }
 
 
+        [System.Runtime.InteropServices.DllImport( "gdi32.dll" )]
+        private static extern bool DeleteObject( IntPtr hObject );
+
         /// <summary>
-        /// A null bitmap gives null. Int32Rect.Empty converts the whole bitmap.
+        /// A null bitmap gives null. Int32Rect.Empty converts the whole bitmap. The GDI bitmap made
+        /// for the conversion is deleted once the pixels are copied.
         /// </summary>
         public static BitmapSource ConvertGdiToWpf( System.Drawing.Bitmap bm )
         {
@@ -75,10 +78,12 @@ namespace GarsaNor
 
             if ( bm != null )
             {
-                wpfBitmap = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap( bm.GetHbitmap(),
+                IntPtr hBitmap = bm.GetHbitmap();
+                wpfBitmap = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap( hBitmap,
                                                                                            IntPtr.Zero,
                                                                                            Int32Rect.Empty,
                                                                                            BitmapSizeOptions.FromEmptyOptions() );
+                DeleteObject( hBitmap );
             }
             return wpfBitmap;
         }
@@ -124,21 +129,25 @@ namespace GarsaNor
                     else
                         YesButton.Focus();
                 }
-                MessageIcon.Source = ConvertGdiToWpf( SystemIcons.Question.ToBitmap() );
+                using ( var icon = SystemIcons.Question.ToBitmap() )
+                    MessageIcon.Source = ConvertGdiToWpf( icon );
             }
             else if ( mtType == MessageType.Error )
             {
-                MessageIcon.Source = ConvertGdiToWpf( SystemIcons.Error.ToBitmap() );
+                using ( var icon = SystemIcons.Error.ToBitmap() )
+                    MessageIcon.Source = ConvertGdiToWpf( icon );
                 OKButton.Focus();
             }
             else if ( mtType == MessageType.Exclamation )
             {
-                MessageIcon.Source = ConvertGdiToWpf( SystemIcons.Exclamation.ToBitmap() );
+                using ( var icon = SystemIcons.Exclamation.ToBitmap() )
+                    MessageIcon.Source = ConvertGdiToWpf( icon );
                 OKButton.Focus();
             }
             else
             {
-                MessageIcon.Source = ConvertGdiToWpf( SystemIcons.Information.ToBitmap() );
+                using ( var icon = SystemIcons.Information.ToBitmap() )
+                    MessageIcon.Source = ConvertGdiToWpf( icon );
                 OKButton.Focus();
             }
         }
@@ -300,13 +309,13 @@ namespace GarsaNor
         private void TextBlockMessageTextLayoutUpdated( object sender, EventArgs e )
         {
             // A zero height means the text has not been measured yet. Resizing then would shrink
-            // the window to 120.
-            if ( _msgBox == null || _msgBox.textBlockMessageText.ActualHeight == 0.0 )
+            // the window to 120. LayoutUpdated passes no sender, so the box resizes itself.
+            if ( textBlockMessageText.ActualHeight == 0.0 )
                 return;
 
             // The 120 covers the button row, margins and the title bar. For example, text 60 high
             // gives 180, the XAML default.
-            _msgBox.Height = _msgBox.textBlockMessageText.ActualHeight + 120.0;
+            Height = textBlockMessageText.ActualHeight + 120.0;
         }
     }
 }

@@ -63,8 +63,9 @@ namespace GarsaNor.Converters
                 }
 
                 // A failed parse sets uValue to 0, so ">abc" becomes value > 0. Parsing uses the
-                // current culture.
-                Double.TryParse(parmStr, out uValue);
+                // invariant culture, as XAML writes a parameter such as "<2.5" with a decimal point.
+                Double.TryParse(parmStr, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands,
+                                System.Globalization.CultureInfo.InvariantCulture, out uValue);
             }
 
             if (containsEqualTo)

@@ -6,7 +6,7 @@ namespace GarsaNor.Converters
 {
     /// <summary>
     /// Returns the negation of the comparison the parameter describes, for example "&amp;gt;5"
-    /// gives true for values below 5.
+    /// gives true for 5 and the values below it.
     /// </summary>
     class InverseIntToBoolConverter : IValueConverter
     {
@@ -23,8 +23,7 @@ namespace GarsaNor.Converters
             bool equalTo = false;
             bool lessThan = false;
             bool lessOrEqual = false;
-            // With a null parameter this gives "value <= 1", the inverse of ">= 1" plus equality
-            // at 1.
+            // With a null parameter this gives "value < 1", the inverse of ">= 1".
             int compareValue = 1;
 
             if (parameter == null)
@@ -67,24 +66,24 @@ namespace GarsaNor.Converters
 
             if (equalTo)
             {
-                // Each inverse keeps the boundary value: ">=" 3 returns true at 3 as well as below
-                // it.
-                return objectValue <= compareValue;
+                // Each inverse holds at the boundary value exactly when the comparison does not:
+                // ">=" 3 returns true only below 3, while ">" 3 returns true at 3 too.
+                return objectValue < compareValue;
             }
 
             if (greaterThan)
             {
-                return objectValue < compareValue;
+                return objectValue <= compareValue;
             }
 
             if (lessOrEqual)
             {
-                return objectValue >= compareValue;
+                return objectValue > compareValue;
             }
 
             if (lessThan)
             {
-                return objectValue > compareValue;
+                return objectValue >= compareValue;
             }
 
             // Exact-match case returns true for every value except the threshold.

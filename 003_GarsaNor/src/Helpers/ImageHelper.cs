@@ -20,9 +20,12 @@ namespace GarsaNor.Helpers
                 enc.Frames.Add(BitmapFrame.Create(bitmapImage));
                 enc.Save(outStream);
                 // A Bitmap built from a stream needs that stream for its whole lifetime, so the
-                // result is copied into a second Bitmap that no longer depends on outStream, which
-                // is disposed when the using block ends.
-                return new Bitmap(new Bitmap(outStream));
+                // result is copied into a second Bitmap that no longer depends on outStream. The
+                // first Bitmap and outStream are disposed when their using blocks end.
+                using (var streamBitmap = new Bitmap(outStream))
+                {
+                    return new Bitmap(streamBitmap);
+                }
             }
         }
 
@@ -112,7 +115,7 @@ namespace GarsaNor.Helpers
                 enc.Frames.Add(BitmapFrame.Create(bitmapImage));
                 enc.Save(memoryStream);
 
-                return (byte[])memoryStream.GetBuffer();
+                return memoryStream.ToArray();
             }
         }
 
@@ -204,11 +207,14 @@ namespace GarsaNor.Helpers
             BitmapImage bmp = null;
             try
             {
-                bmp = new BitmapImage
-                {
-                    StreamSource = stream
-                };
+                bmp = new BitmapImage();
 
+                bmp.BeginInit();
+                bmp.StreamSource = stream;
+                // OnLoad decodes the whole image during EndInit, so it stays usable after the
+                // stream is disposed.
+                bmp.CacheOption = BitmapCacheOption.OnLoad;
+                bmp.EndInit();
                 bmp.Freeze();
 
                 return bmp;

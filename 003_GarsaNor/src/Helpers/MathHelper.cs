@@ -20,9 +20,9 @@ namespace GarsaNor.Helpers
 
             if (fraction > 0)
             {
-                // Strips the leading "0." from the fraction's string form, leaving only its
-                // digits.
-                var fractionString = fraction.ToString().Remove(0, 2);
+                // Writes the fraction to nine places, so its digits fit a uint and floating-point
+                // error is rounded off, then strips the leading "0." and the trailing zeros.
+                var fractionString = fraction.ToString("F9").Remove(0, 2).TrimEnd('0');
 
                 var length = (uint)fractionString.Length;
 

@@ -80,12 +80,20 @@ namespace GarsaNor.Helpers
                             pd.PrintQueue = pq;
 
                             // The print call is queued at Loaded priority and runs after this
-                            // method returns, so the catch below does not cover it.
+                            // method returns, so the catch below does not cover it and it shows
+                            // its own failure the same way.
                             Dispatcher.CurrentDispatcher.BeginInvoke(
                                     DispatcherPriority.Loaded,
                                     new Action(delegate ()
                                     {
-                                        pd.PrintDocument(dps.DocumentPaginator, documentName);
+                                        try
+                                        {
+                                            pd.PrintDocument(dps.DocumentPaginator, documentName);
+                                        }
+                                        catch (Exception ex)
+                                        {
+                                            IxvotraMessageBox.ShowDialog(string.Format("Unable to print {0}.\r\n\r\nAdditional Info: {1}", documentName, ex.InnerException == null ? ex.Message : ex.InnerException.Message), "Trouble Printing");
+                                        }
                                     }
                                     ));
                         }
@@ -126,41 +134,45 @@ namespace GarsaNor.Helpers
                     pd.PrintTicket.CopyCount = numCopies;
                 }
 
-                // The printable area comes from the dialog's current queue, which is read before
-                // any named printer is assigned below.
-                double heightRatio = doc.PageHeight / pd.PrintableAreaHeight;
-                double widthRatio = doc.PageWidth / pd.PrintableAreaWidth;
-
-                // Ratios are clamped to at least 1, so the zoom factors below are at most 1. For
-                // example, page height 1200 with printable height 1000 gives a ratio of 1.2 and a
-                // zoom of about 0.833.
-                if (heightRatio < 1)
+                // The printable area is that of the queue the job goes to, so the pages are fitted
+                // only once the dialog or the named printer below has set it.
+                FittedDocumentPaginator FitToPrintableArea()
                 {
-                    heightRatio = 1;
+                    double heightRatio = doc.PageHeight / pd.PrintableAreaHeight;
+                    double widthRatio = doc.PageWidth / pd.PrintableAreaWidth;
+
+                    // Ratios are clamped to at least 1, so the zoom factors below are at most 1.
+                    // For example, page height 1200 with printable height 1000 gives a ratio of 1.2
+                    // and a zoom of about 0.833.
+                    if (heightRatio < 1)
+                    {
+                        heightRatio = 1;
+                    }
+
+                    if (widthRatio < 1)
+                    {
+                        widthRatio = 1;
+                    }
+
+                    // finalZoomW holds the height-based factor and finalZoomH the width-based one.
+                    double finalZoomW = 1.0D / heightRatio;
+                    double finalZoomH = 1.0D / widthRatio;
+
+                    // Changes the caller's document. A clamped ratio of 1 sets that dimension to
+                    // the printable size, while a larger ratio keeps the original size.
+                    doc.PageHeight = pd.PrintableAreaHeight * heightRatio;
+                    doc.PageWidth = pd.PrintableAreaWidth * widthRatio;
+
+                    DocumentPaginator paginatorSource = dps.DocumentPaginator;
+                    FittedDocumentPaginator fdp = new FittedDocumentPaginator(paginatorSource, finalZoomH, finalZoomW);
+                    return fdp;
                 }
-
-                if (widthRatio < 1)
-                {
-                    widthRatio = 1;
-                }
-
-                // finalZoomW holds the height-based factor and finalZoomH the width-based one.
-                double finalZoomW = 1.0D / heightRatio;
-                double finalZoomH = 1.0D / widthRatio;
-
-                // Changes the caller's document. A clamped ratio of 1 sets that dimension to the
-                // printable size, while a larger ratio keeps the original size.
-                doc.PageHeight = pd.PrintableAreaHeight * heightRatio;
-                doc.PageWidth = pd.PrintableAreaWidth * widthRatio;
-
-                DocumentPaginator paginatorSource = dps.DocumentPaginator;
-                FittedDocumentPaginator fdp = new FittedDocumentPaginator(paginatorSource, finalZoomH, finalZoomW);
 
                 if (string.IsNullOrWhiteSpace(printerName))
                 {
                     if (pd.ShowDialog() == true && !pd.PrintQueue.PrintingIsCancelled)
                     {
-                        pd.PrintDocument(fdp, documentName);
+                        pd.PrintDocument(FitToPrintableArea(), documentName);
                     }
                 }
                 else
@@ -178,11 +190,19 @@ namespace GarsaNor.Helpers
                         {
                             pd.PrintQueue = pq;
 
+                            // Queued like PrintDocument's call, so it also shows its own failure.
                             Dispatcher.CurrentDispatcher.BeginInvoke(
                                     DispatcherPriority.Loaded,
                                     new Action(delegate ()
                                     {
-                                        pd.PrintDocument(fdp, documentName);
+                                        try
+                                        {
+                                            pd.PrintDocument(FitToPrintableArea(), documentName);
+                                        }
+                                        catch (Exception ex)
+                                        {
+                                            IxvotraMessageBox.ShowDialog(string.Format("Unable to print {0}.\r\n\r\nAdditional Info: {1}", documentName, ex.InnerException == null ? ex.Message : ex.InnerException.Message), "Trouble Printing");
+                                        }
                                     }
                                     ));
                         }

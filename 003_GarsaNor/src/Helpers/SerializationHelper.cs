@@ -70,7 +70,7 @@ namespace GarsaNor.Helpers
         }
 
         /// <summary>
-        /// All errors are swallowed, so the caller gets no sign that the save failed.
+        /// Errors are passed on to the caller, so a failed save is not taken for a saved one.
         /// </summary>
         public static void Serialize(string filePath, string fileName, XmlSerializer xmlSerializer, object objectToSerialize)
         {
@@ -101,7 +101,7 @@ namespace GarsaNor.Helpers
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
     }

@@ -7,7 +7,7 @@ namespace GarsaNor.Views
   public partial class ImageButton
   {
     public static readonly DependencyProperty EnabledProperty = DependencyProperty.Register(
-      "Enabled", typeof(bool), typeof(ImageButton), new PropertyMetadata(null));
+      "Enabled", typeof(bool), typeof(ImageButton), new PropertyMetadata(false, OnEnabledChanged));
 
     public static readonly DependencyProperty DisabledImageProperty = DependencyProperty.Register(
       "DisabledImageSource", typeof(ImageSource), typeof(ImageButton), new PropertyMetadata(null));
@@ -48,20 +48,25 @@ namespace GarsaNor.Views
     public bool Enabled
     {
       get { return (bool) this.GetValue(EnabledProperty); }
-      set
-      {
-        this.SetValue(EnabledProperty, value);
+      set { this.SetValue(EnabledProperty, value); }
+    }
 
-        // Disabling shows DisabledImageSource and enabling shows ImageSourceOriginal, so
-        // ImageSourceOriginal must be set for the normal picture to come back.
-        if (!value)
-        {
-          ImageSource = DisabledImageSource;
-        }
-        else
-        {
-          ImageSource = ImageSourceOriginal;
-        }
+    /// <summary>
+    /// Runs for XAML, bindings and styles too, which set the value without the setter above.
+    /// </summary>
+    private static void OnEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    {
+      var button = (ImageButton) d;
+
+      // Disabling shows DisabledImageSource and enabling shows ImageSourceOriginal, so
+      // ImageSourceOriginal must be set for the normal picture to come back.
+      if (!(bool) e.NewValue)
+      {
+        button.ImageSource = button.DisabledImageSource;
+      }
+      else
+      {
+        button.ImageSource = button.ImageSourceOriginal;
       }
     }
 
@@ -75,8 +80,8 @@ namespace GarsaNor.Views
     public ImageButton()
     {
       this.InitializeComponent();
-      // Goes through the setter above so the visible image starts as ImageSourceOriginal rather
-      // than whatever ImageSource held.
+      // Changes the default false, so the visible image starts as ImageSourceOriginal rather than
+      // whatever ImageSource held.
       Enabled = true;
     }
 
@@ -119,12 +124,15 @@ namespace GarsaNor.Views
       ImageSource = HighlightedImageSource;
 
       // Mouse.OverrideCursor applies to the whole application, not just this control; MouseLeave
-      // sets it back to the arrow.
+      // clears it again.
       Mouse.OverrideCursor = Cursors.Hand;
     }
 
     private void UcImageButtonMouseLeave(object sender, MouseEventArgs e)
     {
+      // Cleared first, so the hand goes even when the button was disabled while under the pointer.
+      Mouse.OverrideCursor = null;
+
       // While disabled, the disabled picture stays in place when the mouse leaves.
       if ((ImageSourceOriginal == null) || (!Enabled))
       {
@@ -132,8 +140,6 @@ namespace GarsaNor.Views
       }
 
       ImageSource = ImageSourceOriginal;
-
-      Mouse.OverrideCursor = Cursors.Arrow;
     }
 
     private void UcImageButtonLoaded(object sender, RoutedEventArgs e)

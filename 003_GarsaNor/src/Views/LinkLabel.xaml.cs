@@ -156,24 +156,22 @@ namespace GarsaNor.Views
         ? new SolidColorBrush(HighlightedColor)
         : new SolidColorBrush(DisabledColor);
 
-      // The override is application-wide; MouseLeave sets the arrow back.
+      // The override is application-wide; MouseLeave clears it.
       Mouse.OverrideCursor = Cursors.Hand;
     }
 
 
     /// <summary>
     /// Restore color of link label to be standard color and restore
-    /// cursor to standard arrow.
+    /// each control's own cursor.
     /// </summary>
     private void LinkLabelMouseLeave(object sender, MouseEventArgs e)
     {
-      ((System.Windows.Controls.TextBlock) sender).Foreground = IsEnabled
-        ? _originalForeground
-        : new SolidColorBrush(DisabledColor);
+      // The TextBlock's own Foreground is cleared, so it takes the control's Foreground again,
+      // including the disabled colour when the control is disabled later.
+      ((System.Windows.Controls.TextBlock) sender).ClearValue(System.Windows.Controls.TextBlock.ForegroundProperty);
 
-      // The TextBlock's own Foreground is set back to the captured brush rather than cleared, so
-      // it keeps that brush until the next hover.
-      Mouse.OverrideCursor = Cursors.Arrow;
+      Mouse.OverrideCursor = null;
     }
 
 
