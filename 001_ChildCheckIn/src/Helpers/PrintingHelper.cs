@@ -142,9 +142,20 @@ namespace ChildCheckIn.Helpers
                         {
                             printDialog.PrintQueue = printer;
                             // The print is queued at Loaded priority on the current dispatcher and
-                            // runs after this method returns. The PrintServer has been disposed by
-                            // then, but printDialog and dps are held by the closure.
-                            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => { printDialog.PrintDocument(dps.DocumentPaginator, "Family Info Form"); }));
+                            // runs after this method returns, outside the catch below, so it reports
+                            // its own failure. The PrintServer has been disposed by then, but
+                            // printDialog and dps are held by the closure.
+                            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
+                            {
+                                try
+                                {
+                                    printDialog.PrintDocument(dps.DocumentPaginator, "Family Info Form");
+                                }
+                                catch (Exception ex)
+                                {
+                                    IxvotraMessageBox.ShowDialog(string.Format("Unable to print family info form.\r\n\r\nAdditional Info: {0}", ex.InnerException == null ? ex.Message : ex.InnerException.Message), "Trouble Printing", "", "", false, MessageType.Error);
+                                }
+                            }));
                         }
                     }
                 }
@@ -204,7 +215,17 @@ namespace ChildCheckIn.Helpers
                         else
                         {
                             printDialog.PrintQueue = printer;
-                            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => { printDialog.PrintDocument(dps.DocumentPaginator, "Permanent Badges"); }));
+                            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
+                            {
+                                try
+                                {
+                                    printDialog.PrintDocument(dps.DocumentPaginator, "Permanent Badges");
+                                }
+                                catch (Exception ex)
+                                {
+                                    IxvotraMessageBox.ShowDialog(string.Format("Unable to print badges.\r\n\r\nAdditional Info: {0}", ex.InnerException == null ? ex.Message : ex.InnerException.Message), "Trouble Printing", "", "", false, MessageType.Error);
+                                }
+                            }));
                             return true;
                         }
                     }
@@ -332,7 +353,17 @@ namespace ChildCheckIn.Helpers
                             printDialog.PrintTicket.PageMediaType = PageMediaType.Label;
                             printDialog.PrintTicket.PageResolution = new PageResolution(300, 600);
 
-                            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => printDialog.PrintDocument(dps.DocumentPaginator, "Temporary Badges")));
+                            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
+                            {
+                                try
+                                {
+                                    printDialog.PrintDocument(dps.DocumentPaginator, "Temporary Badges");
+                                }
+                                catch (Exception ex)
+                                {
+                                    IxvotraMessageBox.ShowDialog(string.Format("Unable to print badges.\r\n\r\nAdditional Info: {0}", ex.InnerException == null ? ex.Message : ex.InnerException.Message), "Trouble Printing", "", "", false, MessageType.Error);
+                                }
+                            }));
                             return true;
                         }
                     }

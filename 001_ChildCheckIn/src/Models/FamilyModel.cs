@@ -23,7 +23,7 @@ namespace ChildCheckIn.Models {
                 _authorizedAdults = value;
                 OnPropertyChanged("AuthorizedAdults");
                 var pickupList = new List<AuthorizedAdultModel> { new AuthorizedAdultModel { Name = "Guardian(s)" } };
-                var adults = _authorizedAdults.Split(new[] { ',' }).ToList();
+                var adults = (_authorizedAdults ?? "").Split(new[] { ',' }).ToList();
                 foreach (var s in adults) {
                     if (!String.IsNullOrWhiteSpace(s)) {
                         pickupList.Add(new AuthorizedAdultModel
@@ -221,7 +221,7 @@ namespace ChildCheckIn.Models {
 
         public System.Windows.Media.Imaging.BitmapImage ParentsPicture {
             get {
-                return String.IsNullOrWhiteSpace(ParentsPicturePath) ? GlobalVariables.MissingPhoto : PhotoForList;
+                return String.IsNullOrWhiteSpace(ParentsPicturePath) ? GlobalVariables.MissingPhoto : PhotoForList ?? GlobalVariables.MissingPhoto;
             }
         }
 

@@ -316,7 +316,7 @@ namespace ChildCheckIn.Models
         {
             get {
 
-                if (!String.IsNullOrWhiteSpace(WorkersPicturePath)) { return PhotoForList; }
+                if (!String.IsNullOrWhiteSpace(WorkersPicturePath)) { return PhotoForList ?? GlobalVariables.MissingPhoto; }
 
                 return GlobalVariables.MissingPhoto; 
             }

@@ -481,11 +481,9 @@ namespace ChildCheckIn.ViewModels
                 }
             }
 
-            // SaveFamilyInfo reports its own database errors, so true here means only that
-            // validation passed.
-            SaveFamilyInfo();
-            
-            return true;
+            // SaveFamilyInfo reports its own database errors, so true here means the family was
+            // saved.
+            return SaveFamilyInfo();
         }
 
         public void Initialize()
@@ -1217,9 +1215,9 @@ namespace ChildCheckIn.ViewModels
             }
         }
 
-        private void SaveFamilyInfo()
+        private bool SaveFamilyInfo()
         {
-            if (SelectedFamilyModel == null) return;
+            if (SelectedFamilyModel == null) return false;
 
             using (IXVOTRAEntities dataContext = new IXVOTRAEntities(GlobalVariables.ConnectionString))
             {
@@ -1229,7 +1227,7 @@ namespace ChildCheckIn.ViewModels
                     // First() throws if the family row is gone, and that exception is not caught
                     // here.
                     family = dataContext.Families.Where(existingFamily => existingFamily.FamilyNum == SelectedFamilyModel.FamilyId).First();
-                    if (family == null) return;
+                    if (family == null) return false;
                 }
                 else
                 {
@@ -1275,14 +1273,16 @@ namespace ChildCheckIn.ViewModels
                 catch (Exception ex)
                 {
                     IxvotraMessageBox.ShowDialog("Unable to save family info\r\n" + (ex.InnerException == null ? ex.Message : ex.InnerException.Message), "Invalid", "", "", false, MessageType.Error);
+                    return false;
                 }
 
-                // After the first save, the window counts as editing an existing family. This
-                // applies even when SaveChanges threw. Without it, a second save would generate
-                // another family number and insert the family twice. It also turns off the
-                // duplicate-name warning in FamilyNameLostFocus.
+                // After the first successful save, the window counts as editing an existing
+                // family. Without it, a second save would generate another family number and
+                // insert the family twice. It also turns off the duplicate-name warning in
+                // FamilyNameLostFocus.
                 IsModifyingFamily = true;
             }
+            return true;
         }
 
         private static void SetChildFields(Child child, ChildModel childModel, bool childsBadgeToBePrinted)

@@ -391,6 +391,7 @@ namespace ChildCheckIn.ViewModels
                                                            ex.InnerException == null
                                                                ? ex.Message
                                                                : ex.InnerException.Message), "Invalid");
+                    return;
                 }
             }
             // The name is stored without its folder, so it is resolved against PhotoPath when
@@ -405,8 +406,7 @@ namespace ChildCheckIn.ViewModels
         public bool WorkerSaved()
         {
             if (!FieldsVerified()) return false;
-            SaveWorkerInfo();
-            return true;
+            return SaveWorkerInfo();
         }
         public void SaveAreaCodeAndZipCodes()
         {
@@ -530,8 +530,8 @@ namespace ChildCheckIn.ViewModels
             if (!String.IsNullOrEmpty(SelectedWorkerModel.EmailAddress))
             {
                 // Spaces and semicolons are trimmed from the ends, so a trailing ";" does not
-                // produce an empty entry. Each ';'-separated part must then match the pattern on
-                // its own.
+                // produce an empty entry. Each ';'-separated part, trimmed, must then match the
+                // pattern on its own.
                 string listOfEmailAddresses = SelectedWorkerModel.EmailAddress.Trim(new[] { ' ', ';' });
                 string[] emails = listOfEmailAddresses.Split(';').ToList().ToArray();
                 foreach (string email in emails)
@@ -540,7 +540,7 @@ namespace ChildCheckIn.ViewModels
                     // before the final dot, and a top-level part that starts and ends with a
                     // letter.
                     const string emailMatchPattern = @"^[a-zA-Z][\w\.-]*[a-zA-Z0-9]@[a-zA-Z0-9][\w\.-]*[a-zA-Z0-9]\.[a-zA-Z][a-zA-Z\.]*[a-zA-Z]$";
-                    if (!Regex.IsMatch(email, emailMatchPattern))
+                    if (!Regex.IsMatch(email.Trim(), emailMatchPattern))
                     {
                         IxvotraMessageBox.ShowDialog(string.Format("{0} is not a valid e-mail address.", email), "Invalid");
                         View.EmailAddress.Focus();
@@ -604,9 +604,9 @@ namespace ChildCheckIn.ViewModels
                     SelectedWorkerModel.ZipCode = newList[0];
             }
         }
-        private void SaveWorkerInfo()
+        private bool SaveWorkerInfo()
         {
-            if (SelectedWorkerModel == null) return;
+            if (SelectedWorkerModel == null) return false;
             using (var dbContext = new IXVOTRAEntities(GlobalVariables.ConnectionString))
             {
                 // A new worker starts active. When modifying, this object is replaced by the
@@ -617,7 +617,7 @@ namespace ChildCheckIn.ViewModels
                     // First() throws when no row matches, so in that case the null check below is
                     // never reached.
                     worker = dbContext.Workers.Where(existingWorker => existingWorker.WorkerNum == SelectedWorkerModel.WorkerId).First();
-                    if (worker == null) return;
+                    if (worker == null) return false;
                 }
                 else
                 {
@@ -651,8 +651,10 @@ namespace ChildCheckIn.ViewModels
                 catch (Exception ex)
                 {
                     IxvotraMessageBox.ShowDialog("Unable to save worker info\r\n" + (ex.InnerException == null ? ex.Message : ex.InnerException.Message), "Invalid");
+                    return false;
                 }
             }
+            return true;
         }
         private void SetWorkerFields(Worker worker)
         {

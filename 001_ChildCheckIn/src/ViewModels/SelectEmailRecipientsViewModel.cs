@@ -25,8 +25,8 @@ namespace ChildCheckIn.ViewModels
         private string _selectedRecipientAddresses;
 
         /// <summary>
-        /// Addresses ever parsed from SelectedRecipientAddresses; entries are only added, never
-        /// removed, and are used to pre-select rows when the lists reload.
+        /// Addresses parsed from SelectedRecipientAddresses, less those of rows since unselected;
+        /// used to pre-select rows when the lists reload, also rows a filter hid meanwhile.
         /// </summary>
         private readonly List<string> _addressesList = new List<string>();
         private List<Class> _classList = new List<Class>();
@@ -192,6 +192,13 @@ namespace ChildCheckIn.ViewModels
 
         public void BuildRecipientList()
         {
+            // Rows shown but not selected give up their addresses, so an unselected recipient is
+            // not selected again when the lists reload.
+            foreach (var address in FamilyList.Where(familyInList => !familyInList.IsSelected).Select(familyInList => familyInList.EmailAddress)
+                .Concat(WorkerList.Where(workerInList => !workerInList.IsSelected).Select(workerInList => workerInList.EmailAddress)))
+            {
+                _addressesList.RemoveAll(kept => (address ?? "").Split(';').Select(email => email.Trim()).Contains(kept));
+            }
             var addresses = new List<string>();
             // Addresses are kept in first-seen order with exact duplicates dropped, families
             // before workers.
@@ -207,6 +214,8 @@ namespace ChildCheckIn.ViewModels
             }
             // Example: selected families a@x and b@x plus a worker a@x give "a@x; b@x".
             SelectedRecipientAddresses = string.Join("; ", addresses);
+            // An unchanged string skips the setter's parse, which puts back what was removed above.
+            ParseAdddresses();
         }
 
         /// <summary>
@@ -272,8 +281,8 @@ namespace ChildCheckIn.ViewModels
 
             ClassList = tempClassList;
             // Guards the SelectedClass setter so this selection does not reload families and
-            // workers.
-            _isLoading = true;
+            // workers, unless they were narrowed to a class and must now show all classes.
+            _isLoading = SelectedClass == null || SelectedClass.ClassName == AllClassesText;
             SelectedClass = ClassList.Where(classItem => classItem.ClassName == AllClassesText).FirstOrDefault();
             _isLoading = false;
         }
@@ -334,7 +343,7 @@ namespace ChildCheckIn.ViewModels
                         var emails = new List<string>();
                         // A family's address field may hold several addresses separated by ';';
                         // the family is selected if any of them was chosen before.
-                        emails.AddRange(familyModel.EmailAddress.Split(';').Where((email) => !string.IsNullOrEmpty(email)).Select((email) => email.Trim()).ToList());
+                        emails.AddRange((familyModel.EmailAddress ?? "").Split(';').Where((email) => !string.IsNullOrEmpty(email)).Select((email) => email.Trim()).ToList());
 
                         foreach (var email in emails)
                         {
@@ -405,9 +414,9 @@ namespace ChildCheckIn.ViewModels
                     if (SelectedClass == null || (SelectedClass.ClassName == AllClassesText) ||
                         workerModel.DefaultClassNum == SelectedClass.ClassNum)
                     {
-                        // The whole address field is matched as one string, unlike families, which
-                        // are split on ';'.
-                        if (_addressesList.Contains(workerModel.EmailAddress))
+                        // Like a family's, the address field is split on ';', and the worker is
+                        // selected if any of its addresses was chosen before.
+                        if ((workerModel.EmailAddress ?? "").Split(';').Any(email => _addressesList.Contains(email.Trim())))
                             workerModel.IsSelected = true;
                         workerList.Add(workerModel);
                     }

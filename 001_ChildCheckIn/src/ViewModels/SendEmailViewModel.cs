@@ -466,9 +466,10 @@ namespace ChildCheckIn.ViewModels
                 return;
             }
 
-            // The worker puts an exception in Result when a send fails. With no exception, no send
-            // failed, and the window, when still open, closes with DialogResult true.
-            var ex = e.Result as Exception;
+            // The worker puts an exception in Result when a send fails, and one that escapes the
+            // worker is in Error, where Result cannot be read. With no exception, no send failed,
+            // and the window, when still open, closes with DialogResult true.
+            var ex = e.Error ?? e.Result as Exception;
             if (ex == null)
             {
                 GarsaNor.IxvotraMessageBox.ShowDialog("Message sent.", "Success", "", "", false, GarsaNor.MessageType.Information);

@@ -646,8 +646,8 @@ namespace ChildCheckIn.ViewModels
 		private bool Validated()
 		{
 			// Copies the program choice into the class before any check, so the ProgramId is set
-			// even if validation then fails.
-			EditedClass.ProgramId = SelectedProgram.ProgramId;
+			// even if validation then fails. With no program chosen the class keeps its own.
+			EditedClass.ProgramId = SelectedProgram == null ? EditedClass.ProgramId : SelectedProgram.ProgramId;
 
 			if (string.IsNullOrWhiteSpace(EditedClass.ClassName))
 			{

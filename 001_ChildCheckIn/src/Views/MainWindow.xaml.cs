@@ -687,6 +687,7 @@ namespace ChildCheckIn.Views
             else
             {
                 _scannedId = "";
+                _isBacodeScanning = false;
             }
         }
 
