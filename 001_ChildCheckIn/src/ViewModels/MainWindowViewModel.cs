@@ -31,7 +31,7 @@ namespace ChildCheckIn.ViewModels
         #region Constants
 
         /// <summary>
-        /// The version that 002_ChildCheckInData/src/CreateDatabase.sql writes in the Version row.
+        /// The version that ChildCheckIn.Data/CreateDatabase.sql writes in the Version row.
         /// </summary>
         private const string ExpectedDatabaseVersion = "1.0";
 
