@@ -1705,7 +1705,7 @@ namespace ChildCheckIn.ViewModels
 
         private static BitmapImage LoadImage(string fileName)
         {
-            var image = new BitmapImage(new Uri("pack://application:,,,/src/Images/" + fileName));
+            var image = new BitmapImage(new Uri("pack://application:,,,/Images/" + fileName));
             image.Freeze();
             return image;
         }
