@@ -9,8 +9,8 @@ using System;
 public class AppSettingsChildCheckIn
 {
     /// <summary>
-    /// Has no use in the shown code; it is still part of the mapped row shape, so removing it
-    /// changes the model.
+    /// The key of the one settings row; the program never reads it, and removing it changes the
+    /// model.
     /// </summary>
     public int dummyCol { get; set; }
     /// <summary>
