@@ -115,9 +115,9 @@ namespace ChildCheckIn.Helpers
 
 			// ToList copies the collection first, because Remove changes the navigation collection
 			// while it is being enumerated.
-			foreach (FamilyCheckIn testFamily in family.FamilyCheckIns.ToList())
+			foreach (FamilyCheckIn familyCheckIn in family.FamilyCheckIns.ToList())
 			{
-				dataContext.FamilyCheckIns.Remove(testFamily);
+				dataContext.FamilyCheckIns.Remove(familyCheckIn);
 			}
 		}
 
@@ -176,9 +176,9 @@ namespace ChildCheckIn.Helpers
 				return;
 			}
 
-			foreach (WorkerCheckIn child in worker.WorkerCheckIns.ToList())
+			foreach (WorkerCheckIn workerCheckIn in worker.WorkerCheckIns.ToList())
 			{
-				dataContext.WorkerCheckIns.Remove(child);
+				dataContext.WorkerCheckIns.Remove(workerCheckIn);
 			}
 		}
 
@@ -204,14 +204,14 @@ namespace ChildCheckIn.Helpers
 
 		public static double GetTotalFamiliesAndWorkers()
 		{
-			int totalFamiliesAndWokers = 0;
+			int totalFamiliesAndWorkers = 0;
 			using (IXVOTRAEntities dataContext = new IXVOTRAEntities(GlobalVariables.ConnectionString))
 			{
-				totalFamiliesAndWokers += dataContext.Families.Count();
-				totalFamiliesAndWokers += dataContext.Workers.Count();
+				totalFamiliesAndWorkers += dataContext.Families.Count();
+				totalFamiliesAndWorkers += dataContext.Workers.Count();
 			}
 
-			return totalFamiliesAndWokers;
+			return totalFamiliesAndWorkers;
 		}
 
 		public static double GetTotalFamiliesAndWorkersToDelete(DateTime deletionDate)
