@@ -173,19 +173,19 @@ namespace ChildCheckIn
 			// accept both.
 			if (classOption == null)
 				return false;
-			if (classOption.GenderType == 0 && childsGender == GenderType.Girl)
+			if (classOption.GenderType == (short)ClassGenderType.Boy && childsGender == GenderType.Girl)
 				return false;
-			if (classOption.GenderType == 1 && childsGender == GenderType.Boy)
+			if (classOption.GenderType == (short)ClassGenderType.Girl && childsGender == GenderType.Boy)
 				return false;
 
-			if (classOption.RangeType == 0)
+			if (classOption.RangeType == (short)ClassRangeType.Age)
 					// age range type
 			{
 				// Which class would you like to move from?
-				if (classOption.MoveToClassType == 0) // this class
+				if (classOption.MoveToClassType == (int)MoveToClassType.OnBirthday) // this class
 				{
 					// How should ages be recorded
-					if (classOption.AgeType == 0) // 0 = in months
+					if (classOption.AgeType == (int)ClassAgeType.Months) // 0 = in months
 					{
 						if (ChildsAgeInMonthsOnDate(currentDate, childsDateOfBirth) >= classOption.FromAge &&
 								ChildsAgeInMonthsOnDate(currentDate, childsDateOfBirth) <= classOption.ToAge)
@@ -208,7 +208,7 @@ namespace ChildCheckIn
 
 				int childsAge;
 				int childsAgeNextClass;
-				if (classOption.AgeType == 0) // 0 = in months
+				if (classOption.AgeType == (int)ClassAgeType.Months) // 0 = in months
 				{
 					childsAge = ChildsAgeInMonthsOnDate(nextClassBirthday, childsDateOfBirth);
 					// Before the move-on date the child is judged at one year younger, which is 12
@@ -222,7 +222,7 @@ namespace ChildCheckIn
 				}
 
 				DateTime nextClassMoveOnDate;
-				if (classOption.MoveToClassType == 1) // Specific date
+				if (classOption.MoveToClassType == (int)MoveToClassType.OnSpecificDate) // Specific date
 				{
 					nextClassMoveOnDate = new DateTime(DateTime.Now.Year, ConvertToMonthNumber(classOption.MoveOnSpecificDateMonth),
 									Convert.ToInt32(classOption.MoveOnSpecificDateDay));
