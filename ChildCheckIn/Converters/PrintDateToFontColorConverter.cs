@@ -5,7 +5,7 @@ using System.Windows.Media;
 namespace ChildCheckIn.Converters
 {
     /// <summary>
-    /// Returns the lighter grey only for a Birthday mail type whose birthday falls no more than 180
+    /// Returns the lighter grey only for a Birthday mail type whose card was printed no more than 180
     /// days before today. Every other case returns the dimmer grey.
     /// </summary>
     [ValueConversion(typeof(DateTime), typeof(SolidColorBrush))]
@@ -19,16 +19,16 @@ namespace ChildCheckIn.Converters
             var pastThresholdColor = new SolidColorBrush(Color.FromArgb(255, 190, 190, 190));
 
             // [0] == Mailtype
-            // [1] == Birthday
+            // [1] == PrintedDate
             if (values == null || values.Length != 2)
                 return dimmedColor;
 
-            // The order of the binding matters: the mail type comes first and the birthday second.
+            // The order of the binding matters: the mail type comes first and the printed date second.
             // Any other count of values returns the dimmed colour.
             var mailtype = values[0];
-            var birthday = values[1];
+            var printedDate = values[1];
 
-            if (mailtype == null || birthday == null)
+            if (mailtype == null || printedDate == null)
                 return dimmedColor;
 
             if (mailtype.GetType() != typeof(MailType))
@@ -37,13 +37,13 @@ namespace ChildCheckIn.Converters
             if ((MailType)mailtype != MailType.Birthday)
                 return dimmedColor;
 
-            if (birthday.GetType() != typeof(DateTime))
+            if (printedDate.GetType() != typeof(DateTime))
                 return dimmedColor;  // birthday cards don't always exist
 
-            var birthdate = (DateTime?)birthday;
+            var printDate = (DateTime?)printedDate;
 
-            // A future birthday gives a negative span, which also passes the 180-day check.
-            TimeSpan? daysAgo = DateTime.Today - birthdate;
+            // A future printed date gives a negative span, which also passes the 180-day check.
+            TimeSpan? daysAgo = DateTime.Today - printDate;
             var threshold = new TimeSpan(180, 0, 0, 0);
             if (daysAgo <= threshold)
                 return pastThresholdColor;
