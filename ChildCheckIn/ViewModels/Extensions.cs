@@ -13,10 +13,7 @@ namespace ChildCheckIn.ViewModels
     {
         public static IQueryable<Child> ChildWithFamily(this IXVOTRAEntities context)
         {
-            // The cast to DbQuery is needed because Include(string) is defined there, not on
-            // DbSet's IQueryable view. It throws InvalidCastException if Children is not a
-            // DbQuery.
-            return ((DbQuery<Child>)context.Children).Include("Family");
+            return context.Children.Include("Family");
         }
     }
 }
