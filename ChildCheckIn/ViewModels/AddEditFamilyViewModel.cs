@@ -475,7 +475,7 @@ namespace ChildCheckIn.ViewModels
             else if (SelectedFamilyModel.ToBePrinted && !_printChildrensBadges && areChildrenSelected)
             {
                 //  children are selected, but not set up for batch printing - set them up!
-                if (IxvotraMessageBox.ShowDialog("You have selected children but have not selected to 'batch print' the children's badges.\n\nWould you like to check the box?", "Confirm", "Check Box", "Don't Check Box", false, default(MessageType)) ?? false)
+                if (IxvotraMessageBox.ShowDialog("You have selected children but have not selected to 'batch print' the children's badges.\n\nWould you like to check the box?", "Confirm", "Check Box", "Don't Check Box", false, MessageType.Question) ?? false)
                 {
                     PrintChildrensBadges = true;
                 }
