@@ -1127,8 +1127,7 @@ namespace ChildCheckIn.ViewModels
             _cityList = new List<string>();
             using (IXVOTRAEntities dataContext = new IXVOTRAEntities(GlobalVariables.ConnectionString))
             {
-                List<ZipCode> allZips = dataContext.ZipCodes.ToList();
-                foreach (ZipCode zipCode in allZips)
+                foreach (ZipCode zipCode in dataContext.ZipCodes.ToList())
                 {
                     if (!_cityList.Contains(zipCode.City))
                     {
@@ -1248,8 +1247,7 @@ namespace ChildCheckIn.ViewModels
                         ++familyNum;
                         // PadLeft(4) only sets a minimum width. Past 9999 families the number
                         // grows to five digits, for example "S10000".
-                        string numAsString = familyNum.ToString().PadLeft(4, '0');
-                        newFamilyNum = firstChar + numAsString;
+                        newFamilyNum = firstChar + familyNum.ToString().PadLeft(4, '0');
                     }   // ensure that there is no family with this number (in the unlikely event they deleted one
                     while (FamilyNumberAlreadyExists(newFamilyNum));
                     // The new number is written back to the model before the children are saved,

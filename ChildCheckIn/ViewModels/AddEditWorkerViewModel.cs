@@ -533,7 +533,7 @@ namespace ChildCheckIn.ViewModels
                 // produce an empty entry. Each ';'-separated part, trimmed, must then match the
                 // pattern on its own.
                 string listOfEmailAddresses = SelectedWorkerModel.EmailAddress.Trim(new[] { ' ', ';' });
-                string[] emails = listOfEmailAddresses.Split(';').ToList().ToArray();
+                string[] emails = listOfEmailAddresses.Split(';');
                 foreach (string email in emails)
                 {
                     // The pattern requires a letter first, a letter or digit just before "@" and

@@ -159,8 +159,7 @@ namespace ChildCheckIn.ViewModels
 
                     foreach (var badge in BadgeList)
                     {
-                        var container = new BlockUIContainer(badge.UIElementToPrint);
-                        section.Blocks.Add(container);
+                        section.Blocks.Add(new BlockUIContainer(badge.UIElementToPrint));
                     }
 
                     // Set only when the badges went to a printer, so a cancelled print dialog or a
