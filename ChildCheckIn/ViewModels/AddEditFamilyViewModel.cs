@@ -814,7 +814,7 @@ namespace ChildCheckIn.ViewModels
 
             // The file is loaded from disk, rotated 90 degrees clockwise, and saved back over the
             // same path.
-            // Read through memory, as the worker twin does, so the file is not held open when saved.
+            // Read through memory so the file is not held open when saved.
             using (var stream = new MemoryStream(File.ReadAllBytes(path)))
             using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
             {
