@@ -475,7 +475,7 @@ namespace ChildCheckIn.ViewModels
             else if (SelectedFamilyModel.ToBePrinted && !_printChildrensBadges && areChildrenSelected)
             {
                 //  children are selected, but not set up for batch printing - set them up!
-                if (IxvotraMessageBox.ShowDialog("You have selected children but have not selected to 'batch print' the children's badges.\n\nWould you like to check the box?", "Confirm", "Check Box", "Don't Check Box", false, default(MessageType)) ?? false)
+                if (IxvotraMessageBox.ShowDialog("You have selected children but have not selected to 'batch print' the children's badges.\n\nWould you like to check the box?", "Confirm", "Check Box", "Don't Check Box", false, MessageType.Question) ?? false)
                 {
                     PrintChildrensBadges = true;
                 }
@@ -814,7 +814,7 @@ namespace ChildCheckIn.ViewModels
 
             // The file is loaded from disk, rotated 90 degrees clockwise, and saved back over the
             // same path.
-            // Read through memory, as the worker twin does, so the file is not held open when saved.
+            // Read through memory so the file is not held open when saved.
             using (var stream = new MemoryStream(File.ReadAllBytes(path)))
             using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
             {
@@ -1127,8 +1127,7 @@ namespace ChildCheckIn.ViewModels
             _cityList = new List<string>();
             using (IXVOTRAEntities dataContext = new IXVOTRAEntities(GlobalVariables.ConnectionString))
             {
-                List<ZipCode> allZips = dataContext.ZipCodes.ToList();
-                foreach (ZipCode zipCode in allZips)
+                foreach (ZipCode zipCode in dataContext.ZipCodes.ToList())
                 {
                     if (!_cityList.Contains(zipCode.City))
                     {
@@ -1248,8 +1247,7 @@ namespace ChildCheckIn.ViewModels
                         ++familyNum;
                         // PadLeft(4) only sets a minimum width. Past 9999 families the number
                         // grows to five digits, for example "S10000".
-                        string numAsString = familyNum.ToString().PadLeft(4, '0');
-                        newFamilyNum = firstChar + numAsString;
+                        newFamilyNum = firstChar + familyNum.ToString().PadLeft(4, '0');
                     }   // ensure that there is no family with this number (in the unlikely event they deleted one
                     while (FamilyNumberAlreadyExists(newFamilyNum));
                     // The new number is written back to the model before the children are saved,
