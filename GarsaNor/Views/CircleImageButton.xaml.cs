@@ -73,14 +73,14 @@ namespace GarsaNor.Views
       /// <summary>
       /// The XAML ToolTip binds to this through its DataContext, which Loaded sets.
       /// </summary>
-      public static readonly System.Windows.DependencyProperty ToolTipProperty =
+      public static readonly System.Windows.DependencyProperty ButtonToolTipProperty =
          System.Windows.DependencyProperty.Register( "ButtonToolTip", typeof( string ), typeof( CircleImageButton ),
                                                      new System.Windows.PropertyMetadata( "" ) );
 
       public string ButtonToolTip
       {
-          get { return ( string ) GetValue( ToolTipProperty ); }
-          set { SetValue( ToolTipProperty, value ); }
+          get { return ( string ) GetValue( ButtonToolTipProperty ); }
+          set { SetValue( ButtonToolTipProperty, value ); }
       }
 
 

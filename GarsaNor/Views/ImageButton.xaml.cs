@@ -27,7 +27,7 @@ namespace GarsaNor.Views
     public static readonly DependencyProperty ImageWidthProperty = DependencyProperty.Register(
       "ImageWidth", typeof(double), typeof(ImageButton), new PropertyMetadata(16.0));
 
-    public static readonly DependencyProperty ToolTipProperty = DependencyProperty.Register(
+    public static readonly DependencyProperty ButtonToolTipProperty = DependencyProperty.Register(
       "ButtonToolTip", typeof(string), typeof(ImageButton), new PropertyMetadata(""));
 
     /// <summary>
@@ -35,8 +35,8 @@ namespace GarsaNor.Views
     /// </summary>
     public string ButtonToolTip
     {
-      get { return (string) this.GetValue(ToolTipProperty); }
-      set { this.SetValue(ToolTipProperty, value); }
+      get { return (string) this.GetValue(ButtonToolTipProperty); }
+      set { this.SetValue(ButtonToolTipProperty, value); }
     }
 
     public ImageSource DisabledImageSource
