@@ -21,15 +21,15 @@ namespace GarsaNor.Converters
             var dblValue = System.Convert.ToDouble(value);
 
             var containsGreaterThan = false;
-            var containsEqualTo = false;
+            var containsGreaterOrEqual = false;
             var containsLessThan = false;
-            var containsUnary = false;
+            var containsLessOrEqual = false;
 
             var uValue = 1.0D;
 
             if (parameter == null)
             {
-                containsEqualTo = true;
+                containsGreaterOrEqual = true;
             }
             else if (parameter is double)
             {
@@ -43,7 +43,7 @@ namespace GarsaNor.Converters
                 // matches the longer one.
                 if (parmStr.Contains(">="))
                 {
-                    containsEqualTo = true;
+                    containsGreaterOrEqual = true;
                     parmStr = parmStr.Replace(">=", "");
                 }
                 else if (parmStr.Contains(">"))
@@ -53,7 +53,7 @@ namespace GarsaNor.Converters
                 }
                 else if (parmStr.Contains("<="))
                 {
-                    containsUnary = true;
+                    containsLessOrEqual = true;
                     parmStr = parmStr.Replace("<=", "");
                 }
                 else if (parmStr.Contains("<"))
@@ -68,7 +68,7 @@ namespace GarsaNor.Converters
                                 System.Globalization.CultureInfo.InvariantCulture, out uValue);
             }
 
-            if (containsEqualTo)
+            if (containsGreaterOrEqual)
             {
                 return dblValue >= uValue;
             }
@@ -76,7 +76,7 @@ namespace GarsaNor.Converters
             {
                 return dblValue > uValue;
             }
-            else if (containsUnary)
+            else if (containsLessOrEqual)
             {
                 return dblValue <= uValue;
             }

@@ -20,15 +20,15 @@ namespace GarsaNor.Converters
             var intValue = System.Convert.ToInt32(value);
 
             var containsGreaterThan = false;
-            var containsEqualTo = false;
+            var containsGreaterOrEqual = false;
             var containsLessThan = false;
-            var containsUnary = false;
+            var containsLessOrEqual = false;
 
             var uValue = 1;
 
             if (parameter == null)
             {
-                containsEqualTo = true;
+                containsGreaterOrEqual = true;
             }
             else if (parameter is int)
             {
@@ -42,7 +42,7 @@ namespace GarsaNor.Converters
                 // matches the longer one.
                 if (parmStr.Contains(">="))
                 {
-                    containsEqualTo = true;
+                    containsGreaterOrEqual = true;
                     parmStr = parmStr.Replace(">=", "");
                 }
                 else if (parmStr.Contains(">"))
@@ -52,7 +52,7 @@ namespace GarsaNor.Converters
                 }
                 else if (parmStr.Contains("<="))
                 {
-                    containsUnary = true;
+                    containsLessOrEqual = true;
                     parmStr = parmStr.Replace("<=", "");
                 }
                 else if (parmStr.Contains("<"))
@@ -66,7 +66,7 @@ namespace GarsaNor.Converters
                 int.TryParse(parmStr, out uValue);
             }
 
-            if (containsEqualTo)
+            if (containsGreaterOrEqual)
             {
                 return intValue >= uValue;
             }
@@ -74,7 +74,7 @@ namespace GarsaNor.Converters
             {
                 return intValue > uValue;
             }
-            else if (containsUnary)
+            else if (containsLessOrEqual)
             {
                 return intValue <= uValue;
             }

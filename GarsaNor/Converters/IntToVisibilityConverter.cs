@@ -21,7 +21,7 @@ namespace GarsaNor.Converters
 
             int objectValue = System.Convert.ToInt32(value);
             bool greaterThan = false;
-            bool equalTo = false;
+            bool greaterOrEqual = false;
             bool lessThan = false;
             bool lessOrEqual = false;
             // Threshold used when the parameter is null, giving "value >= 1".
@@ -31,7 +31,7 @@ namespace GarsaNor.Converters
             {
                 // This flag drives the >= test below, so a null parameter shows the target for any
                 // value of 1 or more.
-                equalTo = true;
+                greaterOrEqual = true;
             }
             else if (parameter is int)
             {
@@ -46,7 +46,7 @@ namespace GarsaNor.Converters
                 // contained in the longer one and would leave a stray "=" that fails parsing.
                 if (paramsString.Contains(">="))
                 {
-                    equalTo = true;
+                    greaterOrEqual = true;
                     paramsString = paramsString.Replace(">=", "");
                 }
                 else if (paramsString.Contains(">"))
@@ -69,7 +69,7 @@ namespace GarsaNor.Converters
                 int.TryParse(paramsString, out compareValue);
             }
 
-            if (equalTo)
+            if (greaterOrEqual)
             {
                 return objectValue >= compareValue ? Visibility.Visible : Visibility.Collapsed;
             }

@@ -20,7 +20,7 @@ namespace GarsaNor.Converters
 
             int objectValue = System.Convert.ToInt32(value);
             bool greaterThan = false;
-            bool equalTo = false;
+            bool greaterOrEqual = false;
             bool lessThan = false;
             bool lessOrEqual = false;
             // With a null parameter this gives "value < 1", the inverse of ">= 1".
@@ -28,7 +28,7 @@ namespace GarsaNor.Converters
 
             if (parameter == null)
             {
-                equalTo = true;
+                greaterOrEqual = true;
             }
             else if (parameter is int)
             {
@@ -41,7 +41,7 @@ namespace GarsaNor.Converters
                 // Longer operators are tested first so "<=" is not read as "<" followed by "=".
                 if (paramsString.Contains(">="))
                 {
-                    equalTo = true;
+                    greaterOrEqual = true;
                     paramsString = paramsString.Replace(">=", "");
                 }
                 else if (paramsString.Contains(">"))
@@ -64,7 +64,7 @@ namespace GarsaNor.Converters
                 int.TryParse(paramsString, out compareValue);
             }
 
-            if (equalTo)
+            if (greaterOrEqual)
             {
                 // Each inverse holds at the boundary value exactly when the comparison does not:
                 // ">=" 3 returns true only below 3, while ">" 3 returns true at 3 too.

@@ -22,7 +22,7 @@ namespace GarsaNor.Converters
 
             int objectValue = System.Convert.ToInt32(value);
             bool greaterThan = false;
-            bool equalTo = false;
+            bool greaterOrEqual = false;
             bool lessThan = false;
             bool lessOrEqual = false;
             // With a null parameter the target is hidden for values of 1 or more.
@@ -30,7 +30,7 @@ namespace GarsaNor.Converters
 
             if (parameter == null)
             {
-                equalTo = true;
+                greaterOrEqual = true;
             }
             else if (parameter is int)
             {
@@ -44,7 +44,7 @@ namespace GarsaNor.Converters
                 // Operator order matters; ">" before ">=" would leave "=5" and parse to 0.
                 if (paramsString.Contains(">="))
                 {
-                    equalTo = true;
+                    greaterOrEqual = true;
                     paramsString = paramsString.Replace(">=", "");
                 }
                 else if (paramsString.Contains(">"))
@@ -67,7 +67,7 @@ namespace GarsaNor.Converters
                 int.TryParse(paramsString, out compareValue);
             }
 
-            if (equalTo)
+            if (greaterOrEqual)
             {
                 return objectValue >= compareValue ? Visibility.Collapsed : Visibility.Visible;
             }
