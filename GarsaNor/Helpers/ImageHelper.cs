@@ -29,28 +29,28 @@ namespace GarsaNor.Helpers
             }
         }
 
-        public static BitmapImage ConvertBitmapToBitmapImage(Bitmap bitmapImage)
+        public static BitmapImage ConvertBitmapToBitmapImage(Bitmap bitmap)
         {
             using (var memory = new System.IO.MemoryStream())
             {
-                bitmapImage.Save(memory, System.Drawing.Imaging.ImageFormat.Bmp);
+                bitmap.Save(memory, System.Drawing.Imaging.ImageFormat.Bmp);
 
-                var bitmapImage2 = new BitmapImage();
+                var bitmapImage = new BitmapImage();
 
-                bitmapImage2.BeginInit();
+                bitmapImage.BeginInit();
                 // Save leaves the position at the end of the stream, so it is rewound or the
                 // decoder would read nothing.
                 memory.Seek(0, System.IO.SeekOrigin.Begin);
 
-                bitmapImage2.StreamSource = memory;
+                bitmapImage.StreamSource = memory;
                 // OnLoad decodes the whole image during EndInit, so it stays usable after the
                 // memory stream is disposed.
-                bitmapImage2.CacheOption = BitmapCacheOption.OnLoad;
-                bitmapImage2.EndInit();
+                bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
+                bitmapImage.EndInit();
                 // A frozen image can be used from threads other than the one that created it.
-                bitmapImage2.Freeze();
+                bitmapImage.Freeze();
 
-                return bitmapImage2.Clone();
+                return bitmapImage.Clone();
             }
         }
 
