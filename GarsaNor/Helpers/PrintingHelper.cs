@@ -154,9 +154,9 @@ namespace GarsaNor.Helpers
                         widthRatio = 1;
                     }
 
-                    // finalZoomW holds the height-based factor and finalZoomH the width-based one.
-                    double finalZoomW = 1.0D / heightRatio;
-                    double finalZoomH = 1.0D / widthRatio;
+                    // finalZoomY holds the height-based factor and finalZoomX the width-based one.
+                    double finalZoomY = 1.0D / heightRatio;
+                    double finalZoomX = 1.0D / widthRatio;
 
                     // Changes the caller's document. A clamped ratio of 1 sets that dimension to
                     // the printable size, while a larger ratio keeps the original size.
@@ -164,7 +164,7 @@ namespace GarsaNor.Helpers
                     doc.PageWidth = pd.PrintableAreaWidth * widthRatio;
 
                     DocumentPaginator paginatorSource = dps.DocumentPaginator;
-                    FittedDocumentPaginator fdp = new FittedDocumentPaginator(paginatorSource, finalZoomH, finalZoomW);
+                    FittedDocumentPaginator fdp = new FittedDocumentPaginator(paginatorSource, finalZoomX, finalZoomY);
                     return fdp;
                 }
 
