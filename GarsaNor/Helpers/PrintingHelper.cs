@@ -163,9 +163,7 @@ namespace GarsaNor.Helpers
                     doc.PageHeight = pd.PrintableAreaHeight * heightRatio;
                     doc.PageWidth = pd.PrintableAreaWidth * widthRatio;
 
-                    DocumentPaginator paginatorSource = dps.DocumentPaginator;
-                    FittedDocumentPaginator fdp = new FittedDocumentPaginator(paginatorSource, finalZoomX, finalZoomY);
-                    return fdp;
+                    return new FittedDocumentPaginator(dps.DocumentPaginator, finalZoomX, finalZoomY);
                 }
 
                 if (string.IsNullOrWhiteSpace(printerName))
