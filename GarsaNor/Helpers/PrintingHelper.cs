@@ -154,18 +154,16 @@ namespace GarsaNor.Helpers
                         widthRatio = 1;
                     }
 
-                    // finalZoomW holds the height-based factor and finalZoomH the width-based one.
-                    double finalZoomW = 1.0D / heightRatio;
-                    double finalZoomH = 1.0D / widthRatio;
+                    // finalZoomY holds the height-based factor and finalZoomX the width-based one.
+                    double finalZoomY = 1.0D / heightRatio;
+                    double finalZoomX = 1.0D / widthRatio;
 
                     // Changes the caller's document. A clamped ratio of 1 sets that dimension to
                     // the printable size, while a larger ratio keeps the original size.
                     doc.PageHeight = pd.PrintableAreaHeight * heightRatio;
                     doc.PageWidth = pd.PrintableAreaWidth * widthRatio;
 
-                    DocumentPaginator paginatorSource = dps.DocumentPaginator;
-                    FittedDocumentPaginator fdp = new FittedDocumentPaginator(paginatorSource, finalZoomH, finalZoomW);
-                    return fdp;
+                    return new FittedDocumentPaginator(dps.DocumentPaginator, finalZoomX, finalZoomY);
                 }
 
                 if (string.IsNullOrWhiteSpace(printerName))
