@@ -53,7 +53,7 @@ namespace ChildCheckIn.Views
             ChildDataGrid.Focus();  // Need to focus before we can call BeginEdit below
 
             // Column 0 is the selection checkbox, so column 1 is the Name column.
-            DataGridCellInfo childNameColumn =
+            DataGridCellInfo childNameCell =
                 new DataGridCellInfo(
                     ChildDataGrid.Items[ChildDataGrid.Items.Count - 1],
                     ChildDataGrid.Columns[1]
@@ -61,7 +61,7 @@ namespace ChildCheckIn.Views
 
             // The current cell must be set before BeginEdit, because BeginEdit edits whichever
             // cell is current.
-            ChildDataGrid.CurrentCell = childNameColumn;
+            ChildDataGrid.CurrentCell = childNameCell;
             // Scrolling brings the new last row into view so its cell exists to be edited.
             ChildDataGrid.ScrollIntoView(ChildDataGrid.Items[ChildDataGrid.Items.Count - 1]);
             ChildDataGrid.BeginEdit();

@@ -33,7 +33,7 @@ namespace ChildCheckIn.Views
 		/// <summary>
 		/// Setting DialogResult to true tells the caller to go on and show the birthday cards.
 		/// </summary>
-		private void DisplayBithdayCardsScreenButtonClick(object sender, RoutedEventArgs e)
+		private void DisplayBirthdayCardsScreenButtonClick(object sender, RoutedEventArgs e)
 		{
 			DialogResult = true;
 			Close();

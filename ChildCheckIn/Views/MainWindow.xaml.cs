@@ -17,7 +17,7 @@ namespace ChildCheckIn.Views
         #region Private variables
 
         private bool _changingDatabaseOptions;
-        private bool _isBacodeScanning;
+        private bool _isBarcodeScanning;
         private bool _searching;
         private DateTime _lastAutoCheckIn = DateTime.Now;
         /// <summary>
@@ -619,14 +619,14 @@ namespace ChildCheckIn.Views
                     "Backup Database?", "Create Backup", "Don't Backup");
                 if (result == true)
                 {
-                    var w = new SetUpDatabaseOptionsWindow
+                    var window = new SetUpDatabaseOptionsWindow
                     {
                         Owner = this,
                         AutoCreateBackup = true
                     };
                     // The backup window is opened with AutoCreateBackup set, and the window then
                     // closes normally after it returns.
-                    w.ShowDialog();
+                    window.ShowDialog();
                     return;
                 }
             }
@@ -655,10 +655,10 @@ namespace ChildCheckIn.Views
             {
                 // The terminator only counts as the end of a scan when at least one ID key came
                 // before it. Handling it stops Return or Down from also moving the grid selection.
-                if (_isBacodeScanning)
+                if (_isBarcodeScanning)
                 {
                     _lastAutoCheckIn = DateTime.Now;
-                    _isBacodeScanning = false;
+                    _isBarcodeScanning = false;
                     e.Handled = true;
                     AutoCheckInFamilyOrWorker();
                     return;
@@ -682,12 +682,12 @@ namespace ChildCheckIn.Views
             if (keyStr.Length == 1 || (keyStr.Length == 2 && keyStr[0] == 'D'))
             {
                 _scannedId += (keyStr.Length == 2) ? keyStr[1].ToString(CultureInfo.InvariantCulture) : keyStr;
-                _isBacodeScanning = true;
+                _isBarcodeScanning = true;
             }
             else
             {
                 _scannedId = "";
-                _isBacodeScanning = false;
+                _isBarcodeScanning = false;
             }
         }
 
