@@ -67,7 +67,7 @@ namespace ChildCheckIn.Views
                 // Set after detaching so that bindings in the printed layout still resolve against
                 // this badge. Every read of this property repeats the removal.
                 printLayoutChildBadge.DataContext = this;
-                return printLayoutChildBadge as UIElement;
+                return printLayoutChildBadge;
             }
         }
         public event PropertyChangedEventHandler PropertyChanged;

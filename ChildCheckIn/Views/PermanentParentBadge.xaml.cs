@@ -77,7 +77,7 @@ namespace ChildCheckIn.Views
                 // The layout is detached from this control, so its DataContext is set here for its
                 // bindings to read this badge.
                 printLayoutParentBadge.DataContext = this;
-                return printLayoutParentBadge as UIElement;
+                return printLayoutParentBadge;
             }
         }
         public event PropertyChangedEventHandler PropertyChanged;

@@ -78,7 +78,7 @@ namespace ChildCheckIn.Views
                 // Set on the detached layout so that its bindings still read this badge's
                 // properties.
                 printLayoutParentBadge.DataContext = this;
-                return printLayoutParentBadge as UIElement;
+                return printLayoutParentBadge;
             }
         }
         public event PropertyChangedEventHandler PropertyChanged;
