@@ -130,10 +130,9 @@ namespace ChildCheckIn.Views
             //Show the dialog allowing user to specify the file path
             var dlg = new SaveFileDialog {FileName = _vm.ReportName, DefaultExt = _vm.SelectedFormatExtension, Filter = _vm.SelectedFormatFilter};
 
-            var result = dlg.ShowDialog();
             // ShowDialog returns a nullable bool; only an explicit true (Save pressed) exports,
             // and cancel or close does nothing.
-            if (result == true)
+            if (dlg.ShowDialog() == true)
             {
                 _vm.ExportReport(dlg.FileName);
             }

@@ -94,8 +94,7 @@ namespace ChildCheckIn.Views
             }
 
             // If KeepPhoto returns false the dialog stays open so the user can retry.
-            var keep = _vm.KeepPhoto();
-            if (keep)
+            if (_vm.KeepPhoto())
             {
                 DialogResult = true;
                 Close();
