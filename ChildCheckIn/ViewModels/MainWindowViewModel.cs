@@ -1512,7 +1512,7 @@ namespace ChildCheckIn.ViewModels
                 PrintClassesOnSeparatePage = parameters.PrintClassesOnSeparatePage,
                 ProgramId = parameters.SelectedProgram == null ? -1 : parameters.SelectedProgram.ProgramId,
                 ReportName = parameters.ReportName,
-                ReportStream = ReportVewerViewModel.GetReportStream(reportType),
+                ReportStream = ReportViewerViewModel.GetReportStream(reportType),
                 SortChildrenByLastName = parameters.SortChildrenByLastName,
                 ToDate = parameters.ToDate
             };

@@ -13,7 +13,7 @@ namespace ChildCheckIn.ViewModels
     /// View model for the report parameters view. The caller sets the Show... flags (and, where
     /// named, IndividualReportChoiceSelection and TimesText) and ReportType, shows the window, and
     /// after it returns true hands the choices to ReportViewerWindow together with
-    /// ReportVewerViewModel.GetReportStream(report) and ReportName. Per ReportChoice:
+    /// ReportViewerViewModel.GetReportStream(report) and ReportName. Per ReportChoice:
     /// <list type="bullet">
     /// <item>AttendanceReport: ShowDates, ShowProgramList, ShowClassList, ShowAgeRange,
     /// ShowClassGenderChoices, ShowNameSortingChoice, ShowSeparatePageChoice; forward FromDate, ToDate,

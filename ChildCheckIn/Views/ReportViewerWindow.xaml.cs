@@ -15,7 +15,7 @@ namespace ChildCheckIn.Views
         /// Code-behind for the report viewer. The caller sets the report parameters through the
         /// write-only properties below before the window loads; LoadReport reads them on Loaded.
         /// </summary>
-        private readonly ReportVewerViewModel _vm = new ReportVewerViewModel();
+        private readonly ReportViewerViewModel _vm = new ReportViewerViewModel();
 
         /// <summary>
         /// DataContext and View are set here, but the report is not loaded until WindowLoaded,

@@ -23,7 +23,7 @@ namespace ChildCheckIn.ViewModels
     /// from the database for the parameters the window forwards, shown, and exported by ExportReport.
     /// Unset numbers (0) and names (null) mean every program, class, child, family or worker.
     /// </summary>
-    public class ReportVewerViewModel : BindableClassBase
+    public class ReportViewerViewModel : BindableClassBase
     {
         /// <summary>
         /// One group of a report's rows under a heading (a class, a birth month...), or none.
@@ -142,7 +142,7 @@ namespace ChildCheckIn.ViewModels
         /// </summary>
         public static Stream GetReportStream(ReportChoice report)
         {
-            return typeof(ReportVewerViewModel).Assembly.GetManifestResourceStream("ChildCheckIn.Reports." + report + ".xaml");
+            return typeof(ReportViewerViewModel).Assembly.GetManifestResourceStream("ChildCheckIn.Reports." + report + ".xaml");
         }
 
         /// <summary>
