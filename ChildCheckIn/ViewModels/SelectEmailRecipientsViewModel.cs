@@ -165,7 +165,7 @@ namespace ChildCheckIn.ViewModels
 
                 // Each new value is parsed into _addressesList; addresses removed from the string
                 // stay in that list.
-                ParseAdddresses();
+                ParseAddresses();
             }
         }
 
@@ -215,7 +215,7 @@ namespace ChildCheckIn.ViewModels
             // Example: selected families a@x and b@x plus a worker a@x give "a@x; b@x".
             SelectedRecipientAddresses = string.Join("; ", addresses);
             // An unchanged string skips the setter's parse, which puts back what was removed above.
-            ParseAdddresses();
+            ParseAddresses();
         }
 
         /// <summary>
@@ -427,7 +427,7 @@ namespace ChildCheckIn.ViewModels
         }
 
         // Puts addresses from SelectedRecipientsAddresses into _addressesList
-        private void ParseAdddresses()
+        private void ParseAddresses()
         {
             // Empty pieces and addresses already held are skipped; kept entries are trimmed, so
             // "a@x; b@x" adds "a@x" and "b@x".
