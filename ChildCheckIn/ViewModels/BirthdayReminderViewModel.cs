@@ -55,10 +55,10 @@ namespace ChildCheckIn.ViewModels
 
         private void RefreshCardPreview()
         {
-            var shortestPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            var programFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             // The card name becomes a file name under the BirthdayCardImages folder beside the
             // running assembly, with ".png" added.
-            var path = shortestPath + "\\BirthdayCardImages\\" + SelectedCard + ".png";
+            var path = programFolder + "\\BirthdayCardImages\\" + SelectedCard + ".png";
             // When no such file exists the previous picture is left in place rather than cleared.
             if (!File.Exists(path))
                 return;

@@ -336,8 +336,8 @@ namespace ChildCheckIn.ViewModels
         public void PromptForAttachments()
         {
             var fileDialog = new Microsoft.Win32.OpenFileDialog { Multiselect = true, RestoreDirectory = true };
-            var playFileDialog = fileDialog.ShowDialog();
-            if (playFileDialog != true) return;
+            var dialogResult = fileDialog.ShowDialog();
+            if (dialogResult != true) return;
 
             // The placeholder text is extended here and replaced below once the first file is
             // added, which is detected by StartsWith on NoAttachments.
@@ -365,10 +365,10 @@ namespace ChildCheckIn.ViewModels
                     // megabytes by integer division, so 1,500,000 bytes shows "1 MB".
                     if (fi.Length > 1000000)
                     {
-                        playFileDialog = GarsaNor.IxvotraMessageBox.ShowDialog(string.Format("The attachment '{0}' is large ({1} MB), which some recipients may not be able to receive.\n\nWould you like to attach this file?", System.IO.Path.GetFileName(fileToAttach), fi.Length / 1000000), "Confirm", "Attach It", "Don't Attach It", false, GarsaNor.MessageType.Question);
+                        dialogResult = GarsaNor.IxvotraMessageBox.ShowDialog(string.Format("The attachment '{0}' is large ({1} MB), which some recipients may not be able to receive.\n\nWould you like to attach this file?", System.IO.Path.GetFileName(fileToAttach), fi.Length / 1000000), "Confirm", "Attach It", "Don't Attach It", false, GarsaNor.MessageType.Question);
                         // Declining skips only this file. The rest of the selection is still
                         // processed.
-                        if (playFileDialog == false) continue;
+                        if (dialogResult == false) continue;
                     }
 
                     _fullAttachmentFileNames.Add(fileToAttach);

@@ -246,8 +246,8 @@ namespace ChildCheckIn.ViewModels
 				return;
 			}
 
-			var caption = string.Format("Delete the '{0}' program?", SelectedProgram.ProgramName);
-			var result = IxvotraMessageBox.ShowDialog(caption, "Confirm", "Delete", "Don't Delete", false, MessageType.Question,
+			var message = string.Format("Delete the '{0}' program?", SelectedProgram.ProgramName);
+			var result = IxvotraMessageBox.ShowDialog(message, "Confirm", "Delete", "Don't Delete", false, MessageType.Question,
 				Brushes.White, Brushes.Black, null, null);
 
 			// A null result, when the dialog closes without a choice, is treated the same as
