@@ -201,10 +201,9 @@ namespace ChildCheckIn.ViewModels
 			{
 				foreach(var checkInTime in CheckInTimesList)
 				{
-					var localCheckInTime = checkInTime;
 					// A time with no matching row was added in this window and is inserted as a
 					// new row; the rest are updated by id.
-					var entityCheckInTime = dc.CheckInTimes.Where(myCheckInTime => myCheckInTime.CheckInTimeID == localCheckInTime.CheckInTimeID).FirstOrDefault();
+					var entityCheckInTime = dc.CheckInTimes.Where(myCheckInTime => myCheckInTime.CheckInTimeID == checkInTime.CheckInTimeID).FirstOrDefault();
 					if(entityCheckInTime == null)
 					{
 						dc.CheckInTimes.Add(new CheckInTime { CheckInTime1 = checkInTime.CheckInTime1 });

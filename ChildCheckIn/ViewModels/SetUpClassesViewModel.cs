@@ -295,11 +295,10 @@ namespace ChildCheckIn.ViewModels
 			{
 				foreach (ClassModel myClass in ClassList)
 				{
-					ClassModel localClass = myClass;
 					// The lookup key is ClassId, which AddClass sets to -1 for new classes, so
 					// every unsaved class falls into the insert branch; once saved it is matched
 					// by ClassNum.
-					var databaseClass = db.Classes.Where(myClass2 => myClass2.ClassNum == localClass.ClassId).FirstOrDefault();
+					var databaseClass = db.Classes.Where(classItem => classItem.ClassNum == myClass.ClassId).FirstOrDefault();
 
 					if (databaseClass == null)
 					{

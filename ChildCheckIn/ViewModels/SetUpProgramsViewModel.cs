@@ -206,10 +206,9 @@ namespace ChildCheckIn.ViewModels
 			{
 				foreach(var program in ProgramList)
 				{
-					var localProgram = program;
 					// A program with no matching row was added in this window and is inserted as a
 					// new row; the rest are updated by id.
-					var entityProgram = dc.Programs.Where(myProgram => myProgram.ProgramId == localProgram.ProgramId).FirstOrDefault();
+					var entityProgram = dc.Programs.Where(myProgram => myProgram.ProgramId == program.ProgramId).FirstOrDefault();
 					if(entityProgram == null)
 					{
 						//Some of these programs will be new and need to be created.
