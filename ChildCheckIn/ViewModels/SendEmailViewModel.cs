@@ -500,16 +500,15 @@ namespace ChildCheckIn.ViewModels
             var emails = Recipients.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var email in emails)
             {
-                var emailMessage = new MailMessage
+                // Disposing the message also disposes its attachments, which releases the files
+                // opened for this recipient.
+                using (var msg = new MailMessage
                 {
                     From = from,
                     IsBodyHtml = true,
                     Subject = Subject,
                     Body = message,
-                };
-                // Disposing the message also disposes its attachments, which releases the files
-                // opened for this recipient.
-                using (var msg = emailMessage)
+                })
                 {
                     msg.To.Add(email);
 
@@ -520,14 +519,13 @@ namespace ChildCheckIn.ViewModels
                         msg.Attachments.Add(attachment);
                     }
 
-                    var smtp = new SmtpClient(_server, _port)
+                    using (var client = new SmtpClient(_server, _port)
                     {
                         DeliveryMethod = SmtpDeliveryMethod.Network,
                         EnableSsl = _useSsl,
                         Timeout = 15000,
                         UseDefaultCredentials = !_requireSignIn,
-                    };
-                    using (var client = smtp)
+                    })
                     {
                         if (_requireSignIn)
                             client.Credentials = new System.Net.NetworkCredential(_userName, _password);
