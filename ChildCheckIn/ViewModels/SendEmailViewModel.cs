@@ -336,8 +336,8 @@ namespace ChildCheckIn.ViewModels
         public void PromptForAttachments()
         {
             var fileDialog = new Microsoft.Win32.OpenFileDialog { Multiselect = true, RestoreDirectory = true };
-            var playFileDialog = fileDialog.ShowDialog();
-            if (playFileDialog != true) return;
+            var dialogResult = fileDialog.ShowDialog();
+            if (dialogResult != true) return;
 
             // The placeholder text is extended here and replaced below once the first file is
             // added, which is detected by StartsWith on NoAttachments.
@@ -365,10 +365,10 @@ namespace ChildCheckIn.ViewModels
                     // megabytes by integer division, so 1,500,000 bytes shows "1 MB".
                     if (fi.Length > 1000000)
                     {
-                        playFileDialog = GarsaNor.IxvotraMessageBox.ShowDialog(string.Format("The attachment '{0}' is large ({1} MB), which some recipients may not be able to receive.\n\nWould you like to attach this file?", System.IO.Path.GetFileName(fileToAttach), fi.Length / 1000000), "Confirm", "Attach It", "Don't Attach It", false, GarsaNor.MessageType.Question);
+                        dialogResult = GarsaNor.IxvotraMessageBox.ShowDialog(string.Format("The attachment '{0}' is large ({1} MB), which some recipients may not be able to receive.\n\nWould you like to attach this file?", System.IO.Path.GetFileName(fileToAttach), fi.Length / 1000000), "Confirm", "Attach It", "Don't Attach It", false, GarsaNor.MessageType.Question);
                         // Declining skips only this file. The rest of the selection is still
                         // processed.
-                        if (playFileDialog == false) continue;
+                        if (dialogResult == false) continue;
                     }
 
                     _fullAttachmentFileNames.Add(fileToAttach);
@@ -500,16 +500,15 @@ namespace ChildCheckIn.ViewModels
             var emails = Recipients.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var email in emails)
             {
-                var emailMessage = new MailMessage
+                // Disposing the message also disposes its attachments, which releases the files
+                // opened for this recipient.
+                using (var msg = new MailMessage
                 {
                     From = from,
                     IsBodyHtml = true,
                     Subject = Subject,
                     Body = message,
-                };
-                // Disposing the message also disposes its attachments, which releases the files
-                // opened for this recipient.
-                using (var msg = emailMessage)
+                })
                 {
                     msg.To.Add(email);
 
@@ -520,14 +519,13 @@ namespace ChildCheckIn.ViewModels
                         msg.Attachments.Add(attachment);
                     }
 
-                    var smtp = new SmtpClient(_server, _port)
+                    using (var client = new SmtpClient(_server, _port)
                     {
                         DeliveryMethod = SmtpDeliveryMethod.Network,
                         EnableSsl = _useSsl,
                         Timeout = 15000,
                         UseDefaultCredentials = !_requireSignIn,
-                    };
-                    using (var client = smtp)
+                    })
                     {
                         if (_requireSignIn)
                             client.Credentials = new System.Net.NetworkCredential(_userName, _password);

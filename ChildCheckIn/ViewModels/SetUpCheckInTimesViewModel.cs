@@ -201,10 +201,9 @@ namespace ChildCheckIn.ViewModels
 			{
 				foreach(var checkInTime in CheckInTimesList)
 				{
-					var localCheckInTime = checkInTime;
 					// A time with no matching row was added in this window and is inserted as a
 					// new row; the rest are updated by id.
-					var entityCheckInTime = dc.CheckInTimes.Where(myCheckInTime => myCheckInTime.CheckInTimeID == localCheckInTime.CheckInTimeID).FirstOrDefault();
+					var entityCheckInTime = dc.CheckInTimes.Where(myCheckInTime => myCheckInTime.CheckInTimeID == checkInTime.CheckInTimeID).FirstOrDefault();
 					if(entityCheckInTime == null)
 					{
 						dc.CheckInTimes.Add(new CheckInTime { CheckInTime1 = checkInTime.CheckInTime1 });
@@ -238,8 +237,8 @@ namespace ChildCheckIn.ViewModels
 				return;
 			}
 
-			var caption = string.Format("Delete the '{0:t}' check-in time?", SelectedCheckInTime.CheckInTime1);
-			var result = IxvotraMessageBox.ShowDialog(caption, "Confirm", "Delete", "Don't Delete", false, MessageType.Question,
+			var message = string.Format("Delete the '{0:t}' check-in time?", SelectedCheckInTime.CheckInTime1);
+			var result = IxvotraMessageBox.ShowDialog(message, "Confirm", "Delete", "Don't Delete", false, MessageType.Question,
 				Brushes.White, Brushes.Black, null, null);
 
 			// A null result, when the dialog closes without a choice, is treated the same as

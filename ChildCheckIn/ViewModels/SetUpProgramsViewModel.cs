@@ -206,10 +206,9 @@ namespace ChildCheckIn.ViewModels
 			{
 				foreach(var program in ProgramList)
 				{
-					var localProgram = program;
 					// A program with no matching row was added in this window and is inserted as a
 					// new row; the rest are updated by id.
-					var entityProgram = dc.Programs.Where(myProgram => myProgram.ProgramId == localProgram.ProgramId).FirstOrDefault();
+					var entityProgram = dc.Programs.Where(myProgram => myProgram.ProgramId == program.ProgramId).FirstOrDefault();
 					if(entityProgram == null)
 					{
 						//Some of these programs will be new and need to be created.
@@ -246,8 +245,8 @@ namespace ChildCheckIn.ViewModels
 				return;
 			}
 
-			var caption = string.Format("Delete the '{0}' program?", SelectedProgram.ProgramName);
-			var result = IxvotraMessageBox.ShowDialog(caption, "Confirm", "Delete", "Don't Delete", false, MessageType.Question,
+			var message = string.Format("Delete the '{0}' program?", SelectedProgram.ProgramName);
+			var result = IxvotraMessageBox.ShowDialog(message, "Confirm", "Delete", "Don't Delete", false, MessageType.Question,
 				Brushes.White, Brushes.Black, null, null);
 
 			// A null result, when the dialog closes without a choice, is treated the same as
