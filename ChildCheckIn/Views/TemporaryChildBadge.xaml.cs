@@ -75,7 +75,7 @@ namespace ChildCheckIn.Views
 		/// <summary>
 		/// Raised when a property on this object has a new value.
 		/// </summary>
-		public new event PropertyChangedEventHandler PropertyChanged;
+		public event PropertyChangedEventHandler PropertyChanged;
 		/// <summary>
 		/// Called when [property changed].
 		/// </summary>

@@ -13,7 +13,7 @@ namespace ChildCheckIn.Views
 
 		#region Implemented IBadgeInterface
 
-	    public new event PropertyChangedEventHandler PropertyChanged;
+	    public event PropertyChangedEventHandler PropertyChanged;
 
 		/// <summary>
 		/// Called when [property changed].
